@@ -1,0 +1,7 @@
+using UnityEngine;
+
+
+public class CleanableObject : MonoBehaviour
+{
+    public LocationObject m_locationObject;
+}
