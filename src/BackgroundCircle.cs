@@ -8,9 +8,7 @@ public class BackgroundCircle : MonoBehaviour
 
     void Start()
     {
-        // Start reads m_body.Position but later frames use the main bone, so the first delta can
-        // include an offset between the two.
-        m_previousBodyPosition = Singleton<BodyController>.Instance.m_body.Position;
+        m_previousBodyPosition = Singleton<BodyController>.Instance.m_body.m_mainBone.transform.position;
     }
     void LateUpdate()
     {

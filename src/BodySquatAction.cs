@@ -65,9 +65,9 @@ public class BodySquatAction : BodyAction
 
 				springObj.Shrink(depth, m_body.m_ballDamageCoef);
 
-				BodyIKTarget head, spine;
+				BodyIKTarget head = null, spine = null;
 
-				m_body.GetLookDownIKTargets(out head, out spine);
+				m_body.GetLookDownIKTargets(ref head, ref spine);
 
 				// Head and spine move 1.2 times the spring compression, 0.18 × 1.2 = 0.216.
 				float distanceToSpring = depth * 1.2f;
@@ -106,7 +106,7 @@ public class BodySquatAction : BodyAction
 	{
 		float depth = 0;
 		
-		if(m_body.BodyOrientationStateUnderInfluenceAction == Body.OrientationState.Center)
+		if(m_body.BodyOrientationStateUnderInfluenceAction == Body.OrientationState.Top)
 		{
 			if (isContactWithSpringObj)
 			{

@@ -52,8 +52,7 @@ public class JoystickController : MonoBehaviour {
         ht.Add("position", beginJoystickPosition);
         ht.Add("time", 0.25f);
         ht.Add("looptype", iTween.LoopType.none);
-        // iTween reads the key "easetype", so "easytype" is not picked up as an ease setting.
-        ht.Add("easytype", iTween.EaseType.easeOutCirc);
+        ht.Add("easetype", iTween.EaseType.easeOutCirc);
 
 	}
 

@@ -15,15 +15,14 @@ public class MultiCoinPowerUpController : IPowerUpController
 
 
     /// <summary>
-    /// Strength 0.2 or less gives 1, above 0.2 up to 0.6 gives 2, above 0.6 gives 3; for example
-    /// 0.65 gives 3 because the second test wins.
+    /// Strength 0.2 or less gives 1, above 0.2 up to 0.6 gives 2, above 0.6 gives 3.
     /// </summary>
     public int Multiplier
     {
         get
         {
             int count = 1;
-            if (Strength > 0.2f && Strength < 0.7)
+            if (Strength > 0.2f && Strength <= 0.6f)
                 count = 2;
             else if (Strength > 0.6f)
                 count = 3;

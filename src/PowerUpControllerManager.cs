@@ -36,6 +36,7 @@ public class PowerUpControllerManager : Singleton<PowerUpControllerManager>, IPl
         GameSystem.OnReset += OnGameReset;
         StateMachine.OnChangedState += OnChangedState;
         SaveSystem.OnWillSave += OnWillSave;
+        Item.OnPickUp += (item) => { if (item.m_itemType == Item.ItemType.PowerUp) NotifyPickUpPowerUp(item.name); };
     }
 
 

@@ -28,6 +28,9 @@ public class UIPowerUp : MonoBehaviour
         m_sprites = GetComponentsInChildren<UISprite>();
         // The first sprite's colour becomes the visible colour restored by StartTimer.
         m_showColor = m_sprites[0].color;
+        IPowerUpController controller = Singleton<PowerUpControllerManager>.Instance.PowerUpList.First(p => p.m_powerUpType == m_powerUpType);
+        controller.DidBegin += (c) => { gameObject.SetActive(true); StartTimer(c.Duration); };
+        controller.DidEnd += (c) => Hide();
     }
 
 

@@ -306,16 +306,15 @@ public class UIViewGroup : GameObjectBase
 	}
 
 	/// <summary>
-	/// Called with null, it takes the first queued view into mNextView, but mCurrentView is still
-	/// set to null, so the group deactivates. The queued view waits there until another hide passes
-	/// it in.
+	/// Called with null, it shows the first queued view instead; with nothing queued the group
+	/// deactivates.
 	/// </summary>
 	private void ChangeView(UIView view)
 	{
 		// Következő nézet
 		if (mNextViewQueue.Count > 0 && view == null)
 		{
-			mNextView = mNextViewQueue[0];
+			view = mNextViewQueue[0];
 			mNextViewQueue.RemoveAt(0);
 		}
 

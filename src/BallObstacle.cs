@@ -1,0 +1,4 @@
+public class BallObstacle : LocationObject
+{
+    public bool m_canBurst;
+}

@@ -1,0 +1,5 @@
+public interface IPlayerDataHandler
+{
+    void LoadData();
+    void SaveData();
+}

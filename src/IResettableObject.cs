@@ -1,0 +1,4 @@
+public interface IResettableObject
+{
+    void SetupCachedSourceOrientation();
+}

@@ -1,0 +1,76 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// A pool of inactive copies of one prefab, kept under the pool and named after it. Pop grows the
+/// pool when no copy is unused; objects come back only through PushAllObjects.
+/// </summary>
+public class Pull : MonoBehaviour
+{
+    public bool m_isGenerateOnAwake;
+    public string m_pullName;
+    public GameObject m_prefab;
+    public int m_numCopies;
+
+    public List<PulledObject> m_activeObjects = new List<PulledObject>();
+    public List<PulledObject> m_unusedOjects = new List<PulledObject>();
+
+    void Awake()
+    {
+        if (m_isGenerateOnAwake)
+        {
+            Generate();
+        }
+    }
+
+    public void Generate()
+    {
+        for (int i = 0; i < m_numCopies; i++)
+        {
+            m_unusedOjects.Add(CreateCopy());
+        }
+    }
+
+    public PulledObject Pop()
+    {
+        if (m_unusedOjects.Count == 0)
+        {
+            m_unusedOjects.Add(CreateCopy());
+        }
+        var pulledObject = m_unusedOjects[0];
+        m_unusedOjects.RemoveAt(0);
+        m_activeObjects.Add(pulledObject);
+        pulledObject.gameObject.SetActive(true);
+        return pulledObject;
+    }
+
+    public void PushAllObjects()
+    {
+        foreach (var pulledObject in m_activeObjects)
+        {
+            pulledObject.gameObject.SetActive(false);
+        }
+        m_unusedOjects.AddRange(m_activeObjects);
+        m_activeObjects.Clear();
+    }
+
+    /// <summary>
+    /// The copy's main component is its AudioSource if it has one, else its first GameObjectBase
+    /// (the Item of an item copy, the BackgroundObject of a background piece).
+    /// </summary>
+    PulledObject CreateCopy()
+    {
+        var copy = (GameObject)Instantiate(m_prefab);
+        // The copy carries the pool's name, so a LocationObject can tell which pool it came from.
+        copy.name = m_pullName;
+        copy.transform.parent = transform;
+        var pulledObject = copy.AddComponent<PulledObject>();
+        pulledObject.m_userComponent = copy.GetComponent<AudioSource>();
+        if (pulledObject.m_userComponent == null)
+        {
+            pulledObject.m_userComponent = copy.GetComponent<GameObjectBase>();
+        }
+        copy.SetActive(false);
+        return pulledObject;
+    }
+}

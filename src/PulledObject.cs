@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PulledObject : MonoBehaviour
+{
+    public Component m_userComponent;
+}

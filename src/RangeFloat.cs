@@ -1,0 +1,6 @@
+[System.Serializable]
+public struct RangeFloat
+{
+    public float min;
+    public float max;
+}

@@ -1,0 +1,10 @@
+namespace Velralix.Monetize
+{
+    public enum AdType
+    {
+        Banner,
+        Interstitial,
+        Incentivized,
+        Video
+    }
+}

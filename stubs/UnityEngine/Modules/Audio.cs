@@ -1,0 +1,56 @@
+// Stand-in for the Unity engine (plain replacement; Unity cannot run here).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        AudioClip() { }
+        public float length { get; private set; }
+        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
+            new AudioClip { name = name, length = (float)lengthSamples / frequency };
+    }
+
+    // Plays nothing: it prints the start and keeps the playing state, which ends after the clip's length
+    // (divided by the pitch, in unscaled time) unless it loops.
+    public sealed class AudioSource : Behaviour
+    {
+        bool m_playing, m_paused;
+        float m_start, m_pausedAt;
+
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public float spatialBlend { get; set; }
+        public bool isPlaying => m_playing && !m_paused && clip != null && (loop || Time.realtimeSinceStartup - m_start < clip.length / Math.Abs(pitch));
+
+        public void Play() { PlayDelayed(0f); }
+        // The delay is in samples at 44.1 kHz.
+        public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
+        public void PlayDelayed(float delay)
+        {
+            m_playing = true; m_paused = false;
+            m_start = Time.realtimeSinceStartup + delay;
+            Debug.Log("[Audio] play " + (clip != null ? clip.name : name));
+        }
+        public void Stop() { m_playing = m_paused = false; }
+        public void Pause() { if (isPlaying) { m_paused = true; m_pausedAt = Time.realtimeSinceStartup; } }
+        public void UnPause() { if (m_paused) { m_paused = false; m_start += Time.realtimeSinceStartup - m_pausedAt; } }
+    }
+}
+
+namespace UnityEngine.Audio
+{
+    // Keeps the exposed parameters' values.
+    public class AudioMixer : Object
+    {
+        readonly Dictionary<string, float> m_values = new Dictionary<string, float>();
+        public bool SetFloat(string name, float value) { m_values[name] = value; return true; }
+        public bool GetFloat(string name, out float value) => m_values.TryGetValue(name, out value);
+        public AudioMixerSnapshot FindSnapshot(string name) => new AudioMixerSnapshot { name = name };
+    }
+
+    public class AudioMixerSnapshot : Object { }
+}
