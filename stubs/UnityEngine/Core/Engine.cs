@@ -22,7 +22,6 @@ namespace UnityEngine
         internal static readonly List<Invocation> s_invokes = new List<Invocation>();
         internal static readonly List<Object> s_toDestroy = new List<Object>();
         internal static readonly List<KeyValuePair<string, Object>> s_prefabs = new List<KeyValuePair<string, Object>>();
-        internal static string[] LayerNames = new string[32];
         static readonly Dictionary<(Type, string), (MethodInfo, int)> s_methods = new Dictionary<(Type, string), (MethodInfo, int)>();
         static double s_fixedAcc;
 
@@ -32,7 +31,6 @@ namespace UnityEngine
         {
             foreach (var go in s_objects) { go.m_destroyed = true; foreach (var c in go.m_comps) c.m_destroyed = true; }
             s_objects.Clear(); s_behaviours.Clear(); s_routines.Clear(); s_invokes.Clear(); s_toDestroy.Clear(); s_prefabs.Clear();
-            LayerNames = new string[32];
             Input.s_pending.Clear(); Input.s_down.Clear(); Input.acceleration = Vector3.zero;
             Time.Reset(); s_fixedAcc = 0;
             Physics.gravity = new Vector3(0f, -9.81f, 0f);
@@ -84,7 +82,7 @@ namespace UnityEngine
 
         public static GameObject CreatePrefab(string name) { var go = new GameObject(name); go.m_asset = true; return go; }
         public static void RegisterPrefab(string resourcesPath, Object prefab) { s_prefabs.Add(new KeyValuePair<string, Object>(resourcesPath.Trim('/'), prefab)); }
-        public static void SetLayerName(int layer, string name) { LayerNames[layer] = name; }
+        public static void SetLayerName(int layer, string name) { LayerMask.s_names[layer] = name; }
 
         public static void Pause(bool paused) { foreach (var mb in AllComponents<MonoBehaviour>()) Send(mb, "OnApplicationPause", paused); }
 

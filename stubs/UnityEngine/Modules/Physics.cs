@@ -215,8 +215,10 @@ namespace UnityEngine
 
         static bool Alive(Collider c) => c != null && c.enabled && c.gameObject.activeInHierarchy;
 
+        // A handler may have deactivated either side earlier in this step: Unity sends it nothing more.
         static void Send(Collider c, Rigidbody rb, string message, object arg)
         {
+            if (!Alive(c) || !Alive(arg as Collider ?? ((Collision)arg).collider)) return;
             c.gameObject.SendMessage(message, arg, Opt);
             if (rb != null && rb.gameObject != c.gameObject) rb.gameObject.SendMessage(message, arg, Opt);
         }
