@@ -47,7 +47,6 @@ public class MusicController : Singleton<MusicController>
 	{
 		Singleton<BodyController>.Instance.OnEnabledRagdoll += OnEnabledRagdoll;
 		StateMachine.OnChangedState += OnChangedState;
-		Singleton<BodyController>.Instance.OnEnabledRagdoll += OnEnabledRagdoll;
 		GameSystem.OnReset += OnReset;
 
 		m_fadeTime = 0.8f;

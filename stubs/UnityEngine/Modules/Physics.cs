@@ -223,16 +223,17 @@ namespace UnityEngine
             if (rb != null && rb.gameObject != c.gameObject) rb.gameObject.SendMessage(message, arg, Opt);
         }
 
-        // Boxes overlap (by more than -slack on every axis); n points out of b along the axis of least overlap.
+        // Boxes overlap (by more than -slack on every axis); n points out of b along the axis where a is nearest
+        // to getting clear (not the overlap's width: a bone lying within the ground's depth would stay inside).
         static bool Overlap(Bounds a, Bounds b, float slack, out Vector3 n, out float depth)
         {
             Vector3 amin = a.min, amax = a.max, bmin = b.min, bmax = b.max;
             n = Vector3.zero; depth = float.MaxValue;
             for (int i = 0; i < 3; i++)
             {
-                float d = Math.Min(amax[i], bmax[i]) - Math.Max(amin[i], bmin[i]);
+                float down = amax[i] - bmin[i], up = bmax[i] - amin[i], d = Math.Min(down, up);
                 if (d <= -slack || (slack == 0f && d <= 0f)) return false;
-                if (d < depth) { depth = d; n = Vector3.zero; n[i] = amin[i] + amax[i] < bmin[i] + bmax[i] ? -1f : 1f; }
+                if (d < depth) { depth = d; n = Vector3.zero; n[i] = down < up ? -1f : 1f; }
             }
             return true;
         }
