@@ -60,8 +60,19 @@ public class LocationObject : ResettableObject
         get { return MyCollider.bounds.max.x; }
     }
 
+    /// <summary>
+    /// Replaces ResettableObject's Awake, so it takes over its caching too.
+    /// </summary>
     void Awake()
     {
+        if (m_isCacheWhenAwake)
+        {
+            CacheTransform();
+        }
+        if (m_isSourceCacheWhenAwake)
+        {
+            CacheSourceTransform();
+        }
         Init();
     }
 

@@ -1,8 +1,10 @@
 using UnityEngine;
+using System.Collections;
 
 /// <summary>
 /// The "Restart" state: covers the screen with the fade, restarts the run behind it (GameSystem.Restart
-/// fades out again) and goes on to "Play".
+/// fades out again) and goes on to "Play" on the next frame, once the reset body has updated its
+/// orientation for the first jump.
 /// </summary>
 public class RestartState : IState
 {
@@ -16,6 +18,12 @@ public class RestartState : IState
     private void OnFadeInFinished()
     {
         Singleton<GameSystem>.Instance.Restart();
+        StartCoroutine(PlayNextFrame());
+    }
+
+    private IEnumerator PlayNextFrame()
+    {
+        yield return null;
         ChangeState("Play");
     }
 }

@@ -36,6 +36,6 @@ public class SpringObject : MonoBehaviour {
     }
 
     void OnDisable() {
-        m_offset = 0.0f;
+        SetOffset(0.0f);
     }
 }

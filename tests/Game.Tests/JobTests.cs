@@ -13,7 +13,7 @@ static class Session
 {
     public static readonly List<string> Log = new List<string>();
 
-    // The deterministic first run of notes/player-paths.md, cut at its two "show" points.
+    // A deterministic first run on a fresh save: three landings, coins, then a bad landing; cut after the first landing.
     public const string FirstLanding = "frames 60;click GUI/Screen/MainMenu/Play;tilt 0.3;frames 19;tilt 0;frames 10;click GUI/Window/Brief/Next;click GUI/Window/Brief/Next;click GUI/Window/Brief/Next;frames 6;tilt -0.3;frames 19;tilt 0;frames 41";
     public const string ToGameOver = ";tilt 0.3;frames 13;tilt 0;frames 14;tilt -0.3;frames 13;tilt 0;frames 80;tilt 0.3;frames 13;tilt 0;frames 14;tilt -0.3;frames 13;tilt 0;frames 78;tilt 0.3;frames 13;tilt 0;frames 14;tilt 0.5;frames 30;tilt 0;frames 200";
     public const string FirstRun = FirstLanding + ToGameOver;
@@ -199,6 +199,32 @@ public class JobTests
         Assert.True(Singleton<BodyController>.Instance.CurrDistance < best);
         Assert.Equal(best, Session.Data.BestDistance);
         Assert.Equal(flagX, flag.position.x);
+    }
+
+    [Fact]
+    public void Restart_StartsANewRunThatLands()
+    {
+        Session.Start();
+        Session.Do(Session.FirstRun + ";frames 60;click GUI/Screen/GameOver/Restart;frames 31");
+        Assert.Equal("Play", Session.State);
+        Assert.Equal(0, Session.Data.MoneyInGameSession);
+
+        Session.Do("tilt 0.3;frames 19;tilt 0;frames 16;tilt -0.3;frames 19;tilt 0;frames 41");
+        Assert.False(Session.Body.IsRagdoll);
+        Assert.True(Singleton<BodyController>.Instance.CurrDistance > 2f);
+    }
+
+    [Fact]
+    public void RunLeftFromPause_KeepsItsBest()
+    {
+        Session.Start(("brief", 1));
+        Session.Do(Session.IntoRun + ";tilt 0.3;frames 19;tilt 0;frames 80;key Escape;frames 2");
+        float distance = Singleton<BodyController>.Instance.CurrDistance;
+        Assert.True(distance > 0f);
+
+        Session.Do("click GUI/Window/Pause/Menu;frames 5");
+        Assert.Equal("MainMenu", Session.State);
+        Assert.Equal(distance, Session.Data.BestDistance);
     }
 
     [Fact]

@@ -47,13 +47,18 @@ namespace Velralix.Monetize
             }
         }
 
+        /// <summary>
+        /// A banner asked for while it is still loading shows once it has loaded.
+        /// </summary>
         public bool Show()
         {
+            m_showWhenPrepared = m_adType == AdType.Banner && m_isLoading;
             return IsAdReady && m_currConfig.m_network.Show(m_adType);
         }
 
         public void Hide()
         {
+            m_showWhenPrepared = false;
             if (m_currConfig != null)
             {
                 m_currConfig.m_network.Hide(m_adType);
@@ -70,6 +75,10 @@ namespace Velralix.Monetize
             if (adEvent == AdNetworkAdapter.AdEvent.Prepared && m_currConfig != null && network == m_currConfig.m_network)
             {
                 m_isLoading = false;
+                if (m_showWhenPrepared)
+                {
+                    Show();
+                }
             }
             else if (adEvent == AdNetworkAdapter.AdEvent.Hide && adType != AdType.Banner)
             {
@@ -83,5 +92,6 @@ namespace Velralix.Monetize
         private List<AdConfig> m_configs;
         private AdConfig m_currConfig;
         private bool m_isLoading;
+        private bool m_showWhenPrepared;
     }
 }
