@@ -139,6 +139,10 @@ public static class Program
             data.Money, Singleton<ObjectManager>.Instance.Complexity));
         text.Append(string.Format(CultureInfo.InvariantCulture, "coins x{0}  gravity: {1:0.##}  timeScale: {2:0.##}",
             data.m_coinMultiplier, Physics.gravity.y, Time.timeScale));
+        if (GUI.LastLabel != null)
+        {
+            text.Append("  gui: " + GUI.LastLabel);
+        }
         return text.ToString();
     }
 

@@ -10,6 +10,7 @@ namespace RootMotion.FinalIK
         public BipedIKSolvers solvers = new BipedIKSolvers();
     }
 
+    [System.Serializable]
     public class BipedIKSolvers
     {
         public IKSolverLimb leftFoot = new IKSolverLimb();
@@ -19,6 +20,7 @@ namespace RootMotion.FinalIK
         public IKSolverLookAt lookAt = new IKSolverLookAt();
     }
 
+    [System.Serializable]
     public abstract class IKSolver
     {
         public float IKPositionWeight = 1f;
@@ -29,6 +31,7 @@ namespace RootMotion.FinalIK
         protected static float Clamp01(float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }
     }
 
+    [System.Serializable]
     public class IKSolverTrigonometric : IKSolver
     {
         public Transform target;
@@ -38,8 +41,10 @@ namespace RootMotion.FinalIK
         public float GetIKRotationWeight() { return IKRotationWeight; }
     }
 
+    [System.Serializable]
     public class IKSolverLimb : IKSolverTrigonometric { }
 
+    [System.Serializable]
     public class IKSolverLookAt : IKSolver
     {
         public Transform target;

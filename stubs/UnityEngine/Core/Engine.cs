@@ -131,7 +131,8 @@ namespace UnityEngine
             if (mb.m_destroyed) return;
             if (!mb.m_go.Live)
             {
-                StopAll(mb);
+                // Deactivation stops coroutines; pending Invokes still fire, as in Unity.
+                StopCoroutines(mb);
                 if (mb.m_inEffect) { mb.m_inEffect = false; Send(mb, "OnDisable"); }
                 return;
             }
@@ -149,6 +150,11 @@ namespace UnityEngine
         internal static void StopAll(MonoBehaviour mb)
         {
             s_invokes.RemoveAll(i => i.mb == (object)mb);
+            StopCoroutines(mb);
+        }
+
+        static void StopCoroutines(MonoBehaviour mb)
+        {
             foreach (var c in s_routines.Where(c => c.m_owner == (object)mb).ToArray()) c.Stop();
         }
 

@@ -94,7 +94,8 @@ namespace UnityEngine
         public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
-            if (m_destroyed || IsAsset) return;
+            // As in Unity, an inactive object gets no messages.
+            if (m_destroyed || IsAsset || !activeInHierarchy) return;
             bool any = false;
             foreach (var c in m_comps.ToArray())
                 if (c is MonoBehaviour mb && !mb.m_destroyed) any |= Engine.Send(mb, methodName, value);

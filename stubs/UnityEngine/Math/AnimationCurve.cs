@@ -3,6 +3,7 @@ using System;
 
 namespace UnityEngine;
 
+[System.Serializable]
 public struct Keyframe
 {
     public float time, value, inTangent, outTangent;
@@ -10,6 +11,7 @@ public struct Keyframe
     public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 }
 
+[System.Serializable]
 public class AnimationCurve
 {
     Keyframe[] m_keys;

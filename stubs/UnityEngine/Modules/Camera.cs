@@ -80,8 +80,14 @@ namespace UnityEngine
             foreach (var r in s_visible) if (!now.Contains(r) && r != null) left.Add(r);
             foreach (var r in now) if (!s_visible.Contains(r)) came.Add(r);
             s_visible.Clear(); s_visible.UnionWith(now);
-            foreach (var r in left) r.gameObject.SendMessage("OnBecameInvisible", null, SendMessageOptions.DontRequireReceiver);
-            foreach (var r in came) r.gameObject.SendMessage("OnBecameVisible", null, SendMessageOptions.DontRequireReceiver);
+            // A renderer that left by being deactivated still hears of it, so not through SendMessage.
+            foreach (var r in left) Tell(r.gameObject, "OnBecameInvisible");
+            foreach (var r in came) Tell(r.gameObject, "OnBecameVisible");
+        }
+
+        static void Tell(GameObject go, string message)
+        {
+            foreach (var c in go.m_comps.ToArray()) if (c is MonoBehaviour mb && !mb.m_destroyed) Engine.Send(mb, message);
         }
     }
 
