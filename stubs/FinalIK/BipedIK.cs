@@ -26,7 +26,6 @@ namespace RootMotion.FinalIK
         public float IKPositionWeight = 1f;
 
         public void SetIKPositionWeight(float weight) { IKPositionWeight = Clamp01(weight); }
-        public float GetIKPositionWeight() { return IKPositionWeight; }
 
         protected static float Clamp01(float v) { return v < 0f ? 0f : v > 1f ? 1f : v; }
     }
@@ -38,7 +37,6 @@ namespace RootMotion.FinalIK
         public float IKRotationWeight = 1f;
 
         public void SetIKRotationWeight(float weight) { IKRotationWeight = Clamp01(weight); }
-        public float GetIKRotationWeight() { return IKRotationWeight; }
     }
 
     [System.Serializable]

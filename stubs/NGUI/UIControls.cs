@@ -1,66 +1,20 @@
 // Stand-in for NGUI (plain replacement of the third-party UI asset).
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
-using Object = UnityEngine.Object;
 
-/// <summary>A callback, or a method of a behaviour called by name (with parameters read from obj.field).</summary>
+/// <summary>A callback.</summary>
 public class EventDelegate
 {
     public delegate void Callback();
 
-    public class Parameter
-    {
-        public Object obj;
-        public string field;
-
-        public Parameter() { }
-        public Parameter(Object obj, string field) { this.obj = obj; this.field = field; }
-
-        /// <summary>obj itself when field is empty, else the field or property of obj with that name.</summary>
-        public object value
-        {
-            get
-            {
-                if (obj == null || string.IsNullOrEmpty(this.field)) return obj;
-                const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-                FieldInfo f = obj.GetType().GetField(this.field, flags);
-                if (f != null) return f.GetValue(obj);
-                PropertyInfo p = obj.GetType().GetProperty(this.field, flags);
-                return p != null ? p.GetValue(obj, null) : null;
-            }
-        }
-    }
-
-    public Parameter[] parameters;
-
     Callback mCallback;
-    MonoBehaviour mTarget;
-    string mMethodName;
 
     public EventDelegate(Callback call) { mCallback = call; }
-    public EventDelegate(MonoBehaviour target, string methodName) { mTarget = target; mMethodName = methodName; }
-
-    public MonoBehaviour target { get { return mTarget; } }
-    public string methodName { get { return mMethodName; } }
 
     public bool Execute()
     {
         if (mCallback != null) { mCallback(); return true; }
-        if (mTarget == null) return false;
-        MethodInfo m = null;
-        for (System.Type t = mTarget.GetType(); m == null && t != null; t = t.BaseType)
-            m = t.GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-        if (m == null) { Debug.LogError("[NGUI] no method " + mTarget.GetType().Name + "." + mMethodName); return false; }
-        ParameterInfo[] ps = m.GetParameters();
-        object[] args = new object[ps.Length];
-        for (int i = 0; i < ps.Length; ++i)
-        {
-            object v = parameters != null && i < parameters.Length && parameters[i] != null ? parameters[i].value : null;
-            args[i] = v == null && ps[i].ParameterType.IsValueType ? System.Activator.CreateInstance(ps[i].ParameterType) : v;
-        }
-        m.Invoke(mTarget, args);
-        return true;
+        return false;
     }
 
     public static void Execute(List<EventDelegate> list)
@@ -83,10 +37,9 @@ public abstract class UIWidgetContainer : MonoBehaviour { }
 /// <summary>Tints the widget of tweenTarget (default: own object) by state: normal, pressed, disabled.</summary>
 public class UIButtonColor : UIWidgetContainer
 {
-    public enum State { Normal, Hover, Pressed, Disabled }
+    public enum State { Normal, Pressed, Disabled }
 
     public GameObject tweenTarget;
-    public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
     public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
     public Color disabledColor = Color.gray;
 
@@ -101,8 +54,6 @@ public class UIButtonColor : UIWidgetContainer
         get { Init(); return mDefaultColor; }
         set { Init(); mDefaultColor = value; if (mState == State.Normal) SetState(State.Normal, true); }
     }
-
-    public State state { get { return mState; } }
 
     public virtual bool isEnabled { get { return enabled; } set { enabled = value; } }
 
@@ -120,7 +71,7 @@ public class UIButtonColor : UIWidgetContainer
         Init();
         mState = state;
         if (mWidget != null)
-            mWidget.color = state == State.Pressed ? pressed : state == State.Hover ? hover : state == State.Disabled ? disabledColor : mDefaultColor;
+            mWidget.color = state == State.Pressed ? pressed : state == State.Disabled ? disabledColor : mDefaultColor;
     }
 
     protected virtual void OnPress(bool isPressed)
@@ -231,7 +182,6 @@ public class UICamera : MonoBehaviour
     {
         public Vector2 pos;
         public GameObject pressed;
-        public GameObject current;
     }
 
     /// <summary>The touch being processed (set only while OnPress/OnClick are sent).</summary>
@@ -260,7 +210,6 @@ public class UICamera : MonoBehaviour
         if (go == null) return;
         if (pressed && !CanHit(go)) { Debug.Log("[NGUI] " + go.name + " cannot be tapped"); return; }
         mTouch.pos = lastTouchPosition;
-        mTouch.current = go;
         if (pressed) mTouch.pressed = go;
         Notify(go, "OnPress", pressed);
         if (!pressed) mTouch.pressed = null;

@@ -213,22 +213,20 @@ namespace UnityEngine
     public static class Time
     {
         internal static bool s_inFixed;
-        static float s_time, s_delta, s_fixedTime, s_unscaled, s_real;
+        static float s_time, s_delta, s_fixedTime, s_real;
         public static float time => s_inFixed ? s_fixedTime : s_time;
         public static float deltaTime => s_inFixed ? fixedDeltaTime : s_delta;
         public static float fixedDeltaTime = 0.02f;
         public static float timeScale = 1f;
-        public static float fixedTime => s_fixedTime;
         public static float unscaledDeltaTime { get; private set; }
-        public static float unscaledTime => s_unscaled;
         public static float realtimeSinceStartup => s_real;
         public static int frameCount { get; private set; }
 
-        internal static void Reset() { s_inFixed = false; s_time = s_delta = s_fixedTime = s_unscaled = s_real = unscaledDeltaTime = 0f; fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0; }
+        internal static void Reset() { s_inFixed = false; s_time = s_delta = s_fixedTime = s_real = unscaledDeltaTime = 0f; fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0; }
         internal static void Advance()
         {
             frameCount++;
-            unscaledDeltaTime = 1f / 60f; s_unscaled += unscaledDeltaTime; s_real += unscaledDeltaTime;
+            unscaledDeltaTime = 1f / 60f; s_real += unscaledDeltaTime;
             s_delta = unscaledDeltaTime * timeScale; s_time += s_delta;
         }
         internal static void BeginFixed() { s_fixedTime += fixedDeltaTime; s_inFixed = true; }

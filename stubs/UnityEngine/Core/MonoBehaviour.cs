@@ -9,37 +9,30 @@ namespace UnityEngine
     {
         internal bool m_awoken, m_started, m_inEffect;
 
-        public static void print(object message) => Debug.Log(message);
-
         public void Invoke(string methodName, float time) =>
             Engine.s_invokes.Add(new Engine.Invocation { mb = this, name = methodName, due = Time.time + time });
-        public void CancelInvoke() => Engine.s_invokes.RemoveAll(i => i.mb == (object)this);
         public void CancelInvoke(string methodName) => Engine.s_invokes.RemoveAll(i => i.mb == (object)this && i.name == methodName);
-        public bool IsInvoking(string methodName) => Engine.s_invokes.Exists(i => i.mb == (object)this && i.name == methodName);
 
-        public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine, null);
+        public Coroutine StartCoroutine(IEnumerator routine) => Begin(routine);
         public Coroutine StartCoroutine(string methodName)
         {
             var m = GetType().GetMethod(methodName, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            return Begin((IEnumerator)m.Invoke(this, null), methodName);
+            return Begin((IEnumerator)m.Invoke(this, null));
         }
-        Coroutine Begin(IEnumerator routine, string method)
+        Coroutine Begin(IEnumerator routine)
         {
             if (!m_go.Live)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_owner = this, m_routine = routine, m_method = method };
+            var c = new Coroutine { m_owner = this };
             c.m_stack.Push(routine);
             Engine.s_routines.Add(c);
             c.Step();
             return c;
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null && routine.m_owner == (object)this) routine.Stop(); }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.s_routines.ToArray()) if (c.m_owner == (object)this && c.m_routine == routine) c.Stop(); }
-        public void StopCoroutine(string methodName) { foreach (var c in Engine.s_routines.ToArray()) if (c.m_owner == (object)this && c.m_method == methodName) c.Stop(); }
         public void StopAllCoroutines() { foreach (var c in Engine.s_routines.ToArray()) if (c.m_owner == (object)this) c.Stop(); }
     }
 
@@ -48,8 +41,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour m_owner;
-        internal IEnumerator m_routine;
-        internal string m_method;
         internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         internal object m_wait;
         internal int m_frame;

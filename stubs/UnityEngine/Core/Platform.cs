@@ -94,8 +94,6 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Values[key] = value;
         public static void SetString(string key, string value) => Values[key] = value;
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
-        public static void DeleteAll() => Values.Clear();
         public static void Save()
         {
             var dir = Path.GetDirectoryName(Path.GetFullPath(Engine.PrefsPath));
@@ -109,12 +107,9 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isMobilePlatform => true;
         public static string dataPath => AppContext.BaseDirectory.TrimEnd('/', '\\');
         public static SystemLanguage systemLanguage =>
             (Environment.GetEnvironmentVariable("LANG") ?? "").StartsWith("ru", StringComparison.OrdinalIgnoreCase) ? SystemLanguage.Russian : SystemLanguage.English;
-        public static int targetFrameRate { get; set; } = -1;
-        public static void OpenURL(string url) => Debug.Log("[Application] open url " + url);
         public static void Quit()
         {
             foreach (var mb in Engine.AllComponents<MonoBehaviour>()) Engine.Send(mb, "OnApplicationQuit");
@@ -127,7 +122,6 @@ namespace UnityEngine
     {
         public static int width => 1080;
         public static int height => 1920;
-        public static float dpi => 420f;
         public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
     }
 
@@ -137,8 +131,8 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-    public enum SystemLanguage { English = 10, Russian = 30, Unknown = 42 }
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
+    public enum SystemLanguage { English = 10, Russian = 30 }
 
     public enum KeyCode
     {

@@ -46,16 +46,12 @@ namespace UnityEngine
             return new Vector3(Div(q.x, m_ls.x), Div(q.y, m_ls.y), Div(q.z, m_ls.z));
         }
         static float Div(float a, float b) => b == 0f ? 0f : a / b;
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
 
         public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(eulerAngles);
             if (relativeTo == Space.Self) m_lr = m_lr * q; else rotation = q * rotation;
         }
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) =>
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
 
         public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
         public void SetParent(Transform p, bool worldPositionStays = true)

@@ -7,7 +7,6 @@ namespace UnityEngine;
 public struct Keyframe
 {
     public float time, value, inTangent, outTangent;
-    public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
     public Keyframe(float time, float value, float inTangent, float outTangent) { this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent; }
 }
 
@@ -18,11 +17,8 @@ public class AnimationCurve
     public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
     public Keyframe[] keys
     {
-        get { return (Keyframe[])m_keys.Clone(); }
         set { m_keys = value == null ? new Keyframe[0] : (Keyframe[])value.Clone(); Array.Sort(m_keys, (p, q) => p.time.CompareTo(q.time)); }
     }
-    public int length => m_keys.Length;
-    public Keyframe this[int i] => m_keys[i];
 
     public static AnimationCurve Linear(float t0, float v0, float t1, float v1)
     {

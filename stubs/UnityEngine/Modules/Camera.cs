@@ -10,7 +10,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public Bounds localBounds { get; set; } = new Bounds(Vector3.zero, Vector3.one);
         public Bounds bounds => Collider.BoxBounds(transform, localBounds.center, localBounds.size);
-        public bool isVisible => Camera.s_visible.Contains(this);
     }
 
     public class SkinnedMeshRenderer : Renderer { }

@@ -5,8 +5,8 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
+    public enum ForceMode { Force = 0, VelocityChange = 2 }
+    public enum RigidbodyInterpolation { None = 0, Interpolate = 1 }
 
     public struct RaycastHit
     {
@@ -15,15 +15,13 @@ namespace UnityEngine
         internal Collider m_collider;
         public Vector3 point => m_point;
         public Vector3 normal => m_normal;
-        public float distance => m_distance;
         public Collider collider => m_collider;
     }
 
     public class Collision
     {
-        internal Vector3 m_relativeVelocity, m_impulse;
+        internal Vector3 m_impulse;
         internal Collider m_collider;
-        public Vector3 relativeVelocity => m_relativeVelocity;
         public Vector3 impulse => m_impulse;
         public Collider collider => m_collider;
         public GameObject gameObject => m_collider.gameObject;
@@ -38,7 +36,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) => mask.m_mask;
         public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_mask = intVal; return m; }
         public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(s_names, layerName);
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? s_names[layer] ?? "" : "";
         public static int GetMask(params string[] layerNames)
         {
             int mask = 0;
@@ -65,8 +62,6 @@ namespace UnityEngine
         {
             if (m_kinematic) return;
             if (mode == ForceMode.Force) m_accel += force / mass;
-            else if (mode == ForceMode.Acceleration) m_accel += force;
-            else if (mode == ForceMode.Impulse) m_velocity += force / mass;
             else m_velocity += force;
             WakeUp();
         }
@@ -197,8 +192,8 @@ namespace UnityEngine
                     Vector3 rel = ra.m_hitVelocity - (rb != null ? rb.m_hitVelocity : Vector3.zero);
                     float inv = (ra.m_kinematic ? 0f : 1f / ra.mass) + (rb == null || rb.m_kinematic ? 0f : 1f / rb.mass);
                     Vector3 impulse = n * (Math.Abs(Vector3.Dot(rel, n)) / inv);
-                    Send(a, ra, "OnCollisionEnter", new Collision { m_relativeVelocity = rel, m_impulse = impulse, m_collider = b });
-                    Send(b, rb, "OnCollisionEnter", new Collision { m_relativeVelocity = rel, m_impulse = impulse, m_collider = a });
+                    Send(a, ra, "OnCollisionEnter", new Collision { m_impulse = impulse, m_collider = b });
+                    Send(b, rb, "OnCollisionEnter", new Collision { m_impulse = impulse, m_collider = a });
                 }
             }
             // A trigger pair that stopped overlapping exits; a pair whose collider went away (destroyed, disabled,

@@ -5,11 +5,11 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
     public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
-    public enum FakeStoreUIMode { Default, StandardUser, DeveloperUser }
+    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, UserCancelled }
+    public enum FakeStoreUIMode { StandardUser }
 
     public interface IStoreListener
     {
@@ -32,9 +32,8 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        internal ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+        internal ProductDefinition(string id) { this.id = id; }
         public string id { get; private set; }
-        public ProductType type { get; private set; }
     }
 
     public class Product
@@ -84,7 +83,7 @@ namespace UnityEngine.Purchasing
         void IGooglePlayConfiguration.SetPublicKey(string key) { }
         public ConfigurationBuilder AddProduct(string id, ProductType type, IDs storeIDs)
         {
-            m_products.Add(new Product(new ProductDefinition(id, type)));
+            m_products.Add(new Product(new ProductDefinition(id)));
             return this;
         }
     }

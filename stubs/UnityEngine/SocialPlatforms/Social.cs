@@ -34,13 +34,11 @@ namespace UnityEngine.SocialPlatforms
     public interface IUserProfile
     {
         string userName { get; }
-        string id { get; }
     }
 
     public interface ILocalUser : IUserProfile
     {
         void Authenticate(Action<bool> callback);
-        bool authenticated { get; }
     }
 
     /// <summary>Signs in on the next frame, always successfully.</summary>
@@ -49,8 +47,6 @@ namespace UnityEngine.SocialPlatforms
         private bool m_authenticated;
 
         public string userName { get { return m_authenticated ? "Player" : ""; } }
-        public string id { get { return m_authenticated ? "1" : "0"; } }
-        public bool authenticated { get { return m_authenticated; } }
 
         public void Authenticate(Action<bool> callback)
         {
