@@ -2,8 +2,8 @@ using UnityEngine;
 using System.Collections.Generic;
 
 /// <summary>
-/// Finds its pools among its children on every call, so pools that CreatePulls adds in its Awake
-/// are seen too.
+/// Finds its pools among its direct children on every call, so pools that CreatePulls adds in its
+/// Awake are seen too; the pooled copies below them are not searched.
 /// </summary>
 public class PullManager : Singleton<PullManager>
 {
@@ -11,7 +11,16 @@ public class PullManager : Singleton<PullManager>
     {
         get
         {
-            return new List<Pull>(GetComponentsInChildren<Pull>(true));
+            List<Pull> pulls = new List<Pull>();
+            for (int i = 0; i < transform.childCount; i++)
+            {
+                Pull pull = transform.GetChild(i).GetComponent<Pull>();
+                if (pull != null)
+                {
+                    pulls.Add(pull);
+                }
+            }
+            return pulls;
         }
     }
 
