@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public static class Program
 {
-    const string Usage = "usage: frames N | key NAME | tilt X | click PATH | press PATH | release PATH | slide PATH V | show | quit";
+    const string Usage = "usage: frames N | key NAME | tilt X | click PATH | press PATH | release PATH | slide PATH V | show | background | foreground | quit";
 
     public static void Main(string[] args)
     {
@@ -112,6 +112,14 @@ public static class Program
                 }
                 Console.WriteLine(Show());
                 return true;
+            case "background":
+            case "foreground":
+                if (rest.Length > 0)
+                {
+                    return false;
+                }
+                Engine.Pause(command == "background");
+                return true;
             case "quit":
                 Application.Quit();
                 return true;
@@ -119,7 +127,7 @@ public static class Program
         return false;
     }
 
-    /// <summary>The screen as text: state, active views with their labels, body and the run's numbers.</summary>
+    /// <summary>The screen as text: state, active views with their labels, body and the run's numbers, flag and background.</summary>
     public static string Show()
     {
         var text = new StringBuilder();
@@ -143,6 +151,12 @@ public static class Program
         {
             text.Append("  gui: " + GUI.LastLabel);
         }
+        var flag = Scene.Find("Flag");
+        var strip = Engine.AllComponents<BackgroundObject>().ToArray();
+        text.AppendLine();
+        text.Append(string.Format(CultureInfo.InvariantCulture, "flag: {0}  background: {1:0.0} to {2:0.0}  circle: {3:0.0}",
+            flag != null && flag.activeSelf ? flag.transform.position.x.ToString("0.0", CultureInfo.InvariantCulture) : "hidden",
+            strip.Min(b => b.Left), strip.Max(b => b.Right), Scene.Find("Background/Circle").transform.eulerAngles.z));
         return text.ToString();
     }
 

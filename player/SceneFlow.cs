@@ -83,8 +83,8 @@ public static class SceneFlow
         noAdsPurchase.m_autoPurchaseWhenClick = false;
         EventDelegate.Add(noAds.onClick, () => Singleton<MonetizeController>.Instance.OnClickNoAds(noAdsPurchase));
         UIManualButton noAdsSlide = noAds.gameObject.AddComponent<UIManualButton>();
-        Purchase(Label(Scene.Child(menu, "CoinPack1"), "Coins", " 1"), InAppPurchaseManager.ProductID.PocketCoin_1);
-        Purchase(Label(Scene.Child(menu, "CoinPack2"), "Coins", " 2"), InAppPurchaseManager.ProductID.PocketCoin_2);
+        Purchase(Label(Scene.Child(menu, "CoinPack1"), "Coins"), InAppPurchaseManager.ProductID.PocketCoin_1);
+        Purchase(Label(Scene.Child(menu, "CoinPack2"), "Coins"), InAppPurchaseManager.ProductID.PocketCoin_2);
         UIButton freeCoinsButton = Button(menu, "FreeCoins", null, null);
         GameObject freeCoins = freeCoinsButton.gameObject;
         freeCoins.layer = 5;
@@ -104,10 +104,8 @@ public static class SceneFlow
             PowerupBox(menu, name);
         }
 
-        // Screen: Game (awake at activation, so the power-up icons subscribe at scene start)
-        UIView gameView = View<UIView>(screen, "Game", null);
-        gameView.gameObject.SetActive(true);
-        GameObject game = gameView.gameObject;
+        // Screen: Game
+        GameObject game = View<UIView>(screen, "Game", null).gameObject;
         Button(game, "Pause", "Pause", () => Enable("Pause"));
         GameObject remaining = Scene.Child(game, "Remaining");
         play.m_remainingLabel = remaining.AddComponent<RemainingLebel>();
@@ -124,16 +122,12 @@ public static class SceneFlow
         joystick.joystick = Scene.Child(stick, "Knob").AddComponent<UISprite>();
         joystick.maxLengthFromCenter = 1f;
         joystick.m_camera = s_camera;
-        List<GameObject> hidden = new List<GameObject>();
         foreach (string name in powerUps)
         {
             GameObject icon = Scene.Child(game, name);
             icon.AddComponent<UIPowerUp>().m_powerUpType = Controller(name).m_powerUpType;
             Scene.Child(icon, "Circle").AddComponent<UISprite>();
-            hidden.Add(icon);
         }
-        hidden.Add(game);
-        hidden[hidden.Count - 2].AddComponent<HideAfterWake>().m_objects = hidden.ToArray();
 
         // Screen: GameOver, Options
         GameObject over = View<UIView>(screen, "GameOver", "GameOver").gameObject;
@@ -234,14 +228,12 @@ public static class SceneFlow
     }
 
     /// <summary>A label; with a key, its text in the language chosen at start (else the game sets it).</summary>
-    static GameObject Label(GameObject go, string key, string suffix = "")
+    static GameObject Label(GameObject go, string key)
     {
         go.AddComponent<UILabel>();
         if (key != null)
         {
-            Localize localize = go.AddComponent<Localize>();
-            localize.m_key = key;
-            localize.m_suffix = suffix;
+            go.AddComponent<UILocalize>().key = key;
         }
         return go;
     }
@@ -313,35 +305,6 @@ public static class SceneFlow
             {
                 string[] nameValue = pair.Split('=');
                 holder.m_parameters.Add(new HolderFetchStrategyParams.Parameter { name = nameValue[0], value = nameValue[1] });
-            }
-        }
-    }
-
-    /// <summary>NGUI's UILocalize: the label's text by key, once SetupLocalization has chosen the language.</summary>
-    sealed class Localize : MonoBehaviour
-    {
-        public string m_key;
-        public string m_suffix;
-
-        void Awake()
-        {
-            GetComponent<UILabel>().text = Localization.Get(m_key) + m_suffix;
-        }
-    }
-
-    /// <summary>
-    /// Hides objects once they have woken with the scene: the power-up icons (activated when their
-    /// power-up begins) and the Game view that holds them.
-    /// </summary>
-    sealed class HideAfterWake : MonoBehaviour
-    {
-        public GameObject[] m_objects;
-
-        void Awake()
-        {
-            foreach (GameObject go in m_objects)
-            {
-                go.SetActive(false);
             }
         }
     }

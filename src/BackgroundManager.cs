@@ -63,10 +63,10 @@ public class BackgroundManager : MonoBehaviour
     {
         BackgroundObject lastBackgroundObject = m_backgroundObjects[m_backgroundObjects.Count - 1];
         float delta = lastBackgroundObject.Right - Singleton<BodyController>.Instance.m_body.transform.position.x;
-        // A piece is added when the right edge is within 35 units ahead of the body. One is
-        // removed only when its left edge is more than 32 ahead, and the gap between the two
+        // A piece is added when the right edge is within 32 units ahead of the body. One is
+        // removed only when its left edge is more than 35 ahead, and the gap between the two
         // values prevents add/remove flicker.
-        if (delta < m_maxForwardDistance)
+        if (delta < m_minForwardDistance)
         {
             PulledObject pulledPiece = m_backgroundPull.Pop();
             BackgroundObject backgroundPiece = pulledPiece.m_userComponent as BackgroundObject;
@@ -82,11 +82,10 @@ public class BackgroundManager : MonoBehaviour
         else
         {
             float delta2X = lastBackgroundObject.Left - Singleton<BodyController>.Instance.m_body.transform.position.x;
-            if (delta2X > m_minForwardDistance)
+            if (delta2X > m_maxForwardDistance)
             {
                 m_backgroundObjects.Remove(lastBackgroundObject);
-                // Removed pieces are only deactivated. The pool gets them back in PushAllObjects
-                // on reset, not here.
+                // A deactivated piece goes back to the pool.
                 lastBackgroundObject.gameObject.SetActive(false);
             }
         }
@@ -96,7 +95,7 @@ public class BackgroundManager : MonoBehaviour
     {
         BackgroundObject firstBackgroundObject = m_backgroundObjects[0];
         float delta = Singleton<BodyController>.Instance.m_body.transform.position.x - firstBackgroundObject.Left;
-        if (delta < m_maxBackwardDistance)
+        if (delta < m_minBackwardDistance)
         {
             PulledObject pulledPiece = m_backgroundPull.Pop();
             BackgroundObject backgroundPiece = pulledPiece.m_userComponent as BackgroundObject;
@@ -110,7 +109,7 @@ public class BackgroundManager : MonoBehaviour
         else
         {
             float delta2X = Singleton<BodyController>.Instance.m_body.transform.position.x - firstBackgroundObject.Right;
-            if (delta2X > m_minBackwardDistance)
+            if (delta2X > m_maxBackwardDistance)
             {
                 m_backgroundObjects.Remove(firstBackgroundObject);
                 firstBackgroundObject.gameObject.SetActive(false);

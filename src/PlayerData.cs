@@ -105,13 +105,12 @@ public class PlayerData : Singleton<PlayerData>, IPlayerDataHandler
     }
 
     /// <summary>
-    /// A run ends when "GameOver" is about to be entered, or when the paused run is left for the
-    /// menu: its distance is where the body is then, and the best only changes then, so it stays
-    /// fixed during a run.
+    /// A run ends when "GameOver" is about to be entered: its distance is where the body is then,
+    /// and the best only changes then, so it stays fixed during a run.
     /// </summary>
     private void OnStateWillDisable(string nextStateName, IState state)
     {
-        if (nextStateName == "GameOver" || (nextStateName == "MainMenu" && state.m_stateName == "Pause"))
+        if (nextStateName == "GameOver")
         {
             m_distanceInGameSession = Singleton<BodyController>.Instance.CurrDistance;
 

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// A pool of inactive copies of one prefab, kept under the pool and named after it. Pop grows the
-/// pool when no copy is unused; objects come back only through PushAllObjects.
+/// pool when no copy is unused; a copy comes back when it is deactivated, a sound-effect copy also
+/// when its sound has ended (a paused one stays), and every copy through PushAllObjects.
 /// </summary>
 public class Pull : MonoBehaviour
 {
@@ -31,6 +32,19 @@ public class Pull : MonoBehaviour
         }
     }
 
+    void Update()
+    {
+        foreach (var pulledObject in m_activeObjects.ToArray())
+        {
+            var source = pulledObject.m_userComponent as AudioSource;
+            // A paused source keeps its playback time; an ended or stopped one is back at 0.
+            if (source != null && !source.isPlaying && source.time == 0f)
+            {
+                pulledObject.gameObject.SetActive(false);
+            }
+        }
+    }
+
     public PulledObject Pop()
     {
         if (m_unusedOjects.Count == 0)
@@ -46,7 +60,7 @@ public class Pull : MonoBehaviour
 
     public void PushAllObjects()
     {
-        foreach (var pulledObject in m_activeObjects)
+        foreach (var pulledObject in m_activeObjects.ToArray())
         {
             pulledObject.gameObject.SetActive(false);
         }
@@ -65,6 +79,7 @@ public class Pull : MonoBehaviour
         copy.name = m_pullName;
         copy.transform.parent = transform;
         var pulledObject = copy.AddComponent<PulledObject>();
+        pulledObject.m_pull = this;
         pulledObject.m_userComponent = copy.GetComponent<AudioSource>();
         if (pulledObject.m_userComponent == null)
         {

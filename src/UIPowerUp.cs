@@ -31,6 +31,8 @@ public class UIPowerUp : MonoBehaviour
         IPowerUpController controller = Singleton<PowerUpControllerManager>.Instance.PowerUpList.First(p => p.m_powerUpType == m_powerUpType);
         controller.DidBegin += (c) => { gameObject.SetActive(true); StartTimer(c.Duration); };
         controller.DidEnd += (c) => Hide();
+        // The icon stays hidden until its power-up begins.
+        gameObject.SetActive(false);
     }
 
 

@@ -34,6 +34,17 @@ public class UILabel : UIWidget
     public string text { get { return mText; } set { mText = value ?? ""; } }
 }
 
+/// <summary>Sets its label's text to Localization.Get(key) once the language has been chosen.</summary>
+public class UILocalize : MonoBehaviour
+{
+    public string key;
+
+    void Awake()
+    {
+        GetComponent<UILabel>().text = Localization.Get(key);
+    }
+}
+
 public class UIPanel : UIRect
 {
     float mAlpha = 1f;

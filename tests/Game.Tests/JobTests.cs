@@ -215,19 +215,6 @@ public class JobTests
     }
 
     [Fact]
-    public void RunLeftFromPause_KeepsItsBest()
-    {
-        Session.Start(("brief", 1));
-        Session.Do(Session.IntoRun + ";tilt 0.3;frames 19;tilt 0;frames 80;key Escape;frames 2");
-        float distance = Singleton<BodyController>.Instance.CurrDistance;
-        Assert.True(distance > 0f);
-
-        Session.Do("click GUI/Window/Pause/Menu;frames 5");
-        Assert.Equal("MainMenu", Session.State);
-        Assert.Equal(distance, Session.Data.BestDistance);
-    }
-
-    [Fact]
     public void Escape_PausesAndResumes_AndShowsQuitInMenu()
     {
         Session.Start(("brief", 1));
@@ -245,10 +232,19 @@ public class JobTests
         Assert.Equal(new[] { "Game" }, Session.Views);
         Assert.Equal(1f, Time.timeScale);
 
-        Session.Do("click GUI/Screen/Game/Pause;click GUI/Window/Pause/Menu;frames 60;key Escape;frames 2");
+        // A second Escape pauses again; so does sending the game to the background.
+        Session.Do("frames 20;key Escape;frames 2");
+        Assert.Equal("Pause", Session.State);
+        Session.Do("key Escape;frames 2;background;frames 2;foreground;frames 2");
+        Assert.Equal("Pause", Session.State);
+        Assert.Equal(new[] { "Game", "Pause" }, Session.Views);
+        Assert.Equal(0f, Time.timeScale);
+
+        Session.Do("click GUI/Window/Pause/Menu;frames 60;key Escape;frames 2");
         Assert.Equal("MainMenu", Session.State);
         Assert.Equal(new[] { "MainMenu", "Quit" }, Session.Views);
-        Session.Do("click GUI/Popup/Quit/No;frames 30");
+        Session.Do("click GUI/Popup/Quit/No;frames 30;background;frames 2");
+        Assert.Equal("MainMenu", Session.State);
         Assert.Equal(new[] { "MainMenu" }, Session.Views);
     }
 
@@ -424,6 +420,23 @@ public class JobTests
     }
 
     [Fact]
+    public void Store_PaidPurchaseAddsCoinsAndTurnsAdsOff()
+    {
+        Session.Start();
+        Session.Do("frames 60");
+        UnityEngine.Purchasing.UnityPurchasing.TestPaysNextPurchase = true;
+        Session.Do("click GUI/Screen/MainMenu/CoinPack1;frames 5");
+        Assert.Contains("[Store] purchase pocket_coins_01 paid", Session.Log);
+        Assert.Equal(500, Session.Data.Money); // coinPocketCount_1 of the mediation settings
+
+        UnityEngine.Purchasing.UnityPurchasing.TestPaysNextPurchase = true;
+        Session.Do("click GUI/Screen/MainMenu/NoAds;frames 5");
+        Assert.Contains("[Store] purchase no_ads paid", Session.Log);
+        Assert.False(Session.Data.IsAdsEnable);
+        Assert.Equal(new[] { "MainMenu" }, Session.Views);
+    }
+
+    [Fact]
     public void SoundAndMusic_FollowStates()
     {
         Session.Start(("brief", 1));
@@ -455,12 +468,12 @@ public class JobTests
         Session.Start();
         Session.Do("frames 60");
         float atStart = Engine.AllComponents<BackgroundObject>().Max(b => b.Right);
-        Assert.True(atStart - Session.Body.transform.position.x >= 35f);
+        Assert.True(atStart - Session.Body.transform.position.x >= 32f);
 
         Session.Do(Session.FirstRun.Substring("frames 60;".Length));
         float atEnd = Engine.AllComponents<BackgroundObject>().Max(b => b.Right);
         Assert.True(atEnd > atStart);
-        Assert.True(atEnd - Session.Body.transform.position.x >= 35f);
+        Assert.True(atEnd - Session.Body.transform.position.x >= 32f);
     }
 
     [Fact]
@@ -473,7 +486,8 @@ public class JobTests
         Assert.Equal(10 + 3 - 5, money);
         Assert.True(best > 10f);
 
-        Session.Do("quit");
+        // Sent to the background, the game saves at once.
+        Session.Do("background");
         Session.Restart();
         Session.Do("frames 5");
         Assert.Equal(money, Session.Data.Money);
@@ -481,6 +495,15 @@ public class JobTests
         Assert.True(Scene.Find("Flag").activeSelf);
         Assert.Equal(flagX, Scene.Find("Flag").transform.position.x, 3);
         Assert.Equal(0, Session.PowerUp("MultiCoin").UpgradeIndex);
+        Assert.Equal(0.8f, Session.Data.SensitivityControl);
+
+        // A damaged value falls back to its default alone.
+        File.WriteAllLines(Engine.PrefsPath, File.ReadAllLines(Engine.PrefsPath)
+            .Select(l => l.StartsWith("f\tbestDistance\t") ? "f\tbestDistance\t12,49x" : l));
+        Session.Restart();
+        Session.Do("frames 5");
+        Assert.True(Session.Data.BestDistance < -99999f);
+        Assert.Equal(money, Session.Data.Money);
         Assert.Equal(0.8f, Session.Data.SensitivityControl);
     }
 

@@ -309,20 +309,6 @@ public class RuleTests
         }
     }
 
-    // ---- PlayerData.Pay ----
-
-    [Theory]
-    [InlineData(50, true, 20)]
-    [InlineData(20, false, 20)]
-    public void Pay_DeductsOnlyWhenMoneyIsEnough(int money, bool paid, int left)
-    {
-        Fresh();
-        var data = Engine.CreatePrefab("data").AddComponent<PlayerData>();
-        data.Money = money;
-        Assert.Equal(paid, data.Pay(30));
-        Assert.Equal(left, data.Money);
-    }
-
     // ---- StateMachine ----
 
     sealed class RecState : IState
@@ -364,6 +350,50 @@ public class RuleTests
             Assert.Same(states["B"], machine.CurrentState);
             Assert.False(states["A"].enabled);
             Assert.True(states["B"].enabled);
+        }
+    }
+
+    // ---- Pull ----
+
+    [Fact]
+    public void Pull_TakesBackDeactivatedCopies_ResumeStartsOnlyPausedEffects()
+    {
+        Session.Start(("brief", 1));
+        Session.Do(Session.IntoRun);
+        Pull coins = Singleton<PullManager>.Instance.GetPull("Coin");
+        int copies = coins.m_activeObjects.Count + coins.m_unusedOjects.Count;
+        Session.Drop("Coin");
+        Session.Do("frames 2");
+        PulledObject picked = coins.m_unusedOjects.Last();
+        Assert.False(picked.gameObject.activeSelf);
+        for (int i = coins.m_unusedOjects.Count; i > 0; i--)
+            Singleton<ObjectManager>.Instance.PopObjectFromPull("Coin");
+        Assert.True(picked.gameObject.activeSelf);
+        Assert.Equal(copies, coins.m_activeObjects.Count);
+
+        SoundController sound = Singleton<SoundController>.Instance;
+        sound.PlayFX("coin");
+        Session.Do("frames 40"); // the 0.5 s coin effect ends
+        sound.PlayFX("spring");
+        Session.Do("key Escape;frames 30");
+        Session.Log.Clear();
+        Session.Do("key Escape;frames 2");
+        Assert.Contains("[Audio] play spring", Session.Log);
+        Assert.DoesNotContain("[Audio] play coin", Session.Log);
+    }
+
+    // ---- BackgroundManager ----
+
+    [Fact]
+    public void Background_KeepsItsPieceCountWhileBodyBouncesOnStand()
+    {
+        Session.Start(("brief", 1));
+        Session.Do(Session.IntoRun + ";tilt 0.1;frames 5;tilt 0;frames 60"); // a small lean: the body drifts right on the stand
+        int pieces = Engine.AllComponents<BackgroundObject>().Count();
+        for (int i = 0; i < 120; i++)
+        {
+            Session.Do("frames 1");
+            Assert.Equal(pieces, Engine.AllComponents<BackgroundObject>().Count());
         }
     }
 

@@ -84,7 +84,8 @@ namespace UnityEngine
         public static void RegisterPrefab(string resourcesPath, Object prefab) { s_prefabs.Add(new KeyValuePair<string, Object>(resourcesPath.Trim('/'), prefab)); }
         public static void SetLayerName(int layer, string name) { LayerMask.s_names[layer] = name; }
 
-        public static void Pause(bool paused) { foreach (var mb in AllComponents<MonoBehaviour>()) Send(mb, "OnApplicationPause", paused); }
+        // The application goes to the background (true) or comes back (false): the behaviours in effect hear it.
+        public static void Pause(bool paused) { foreach (var mb in AllComponents<MonoBehaviour>()) if (mb.m_inEffect) Send(mb, "OnApplicationPause", paused); }
 
         public static IEnumerable<T> AllComponents<T>()
         {
@@ -119,10 +120,11 @@ namespace UnityEngine
             return true;
         }
 
+        // A pass reaches only the behaviours in effect when it began, and not one disabled during it.
         static void Broadcast(string name)
         {
-            foreach (var mb in s_behaviours.ToArray())
-                if (mb.m_inEffect && mb.m_started) Send(mb, name);
+            foreach (var mb in s_behaviours.Where(b => b.m_inEffect && b.m_started).ToArray())
+                if (mb.m_inEffect) Send(mb, name);
         }
 
         // Brings a behaviour's Awake/OnEnable/OnDisable in line with its object's state.

@@ -69,7 +69,10 @@ namespace UnityEngine
                         if (f.Length != 3) continue;
                         string k = Unescape(f[1]), v = Unescape(f[2]);
                         var ci = CultureInfo.InvariantCulture;
-                        s_values[k] = f[0] == "i" ? int.Parse(v, ci) : f[0] == "f" ? float.Parse(v, ci) : (object)v;
+                        // A value that does not parse is skipped, so only its key falls back to its default.
+                        if (f[0] == "i") { if (int.TryParse(v, NumberStyles.Integer, ci, out int i)) s_values[k] = i; }
+                        else if (f[0] == "f") { if (float.TryParse(v, NumberStyles.Float, ci, out float x)) s_values[k] = x; }
+                        else s_values[k] = v;
                     }
                 return s_values;
             }

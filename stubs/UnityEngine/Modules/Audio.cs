@@ -12,8 +12,8 @@ namespace UnityEngine
             new AudioClip { name = name, length = (float)lengthSamples / frequency };
     }
 
-    // Plays nothing: it prints the start and keeps the playing state, which ends after the clip's length
-    // (divided by the pitch, in unscaled time) unless it loops.
+    // Plays nothing: it prints the start, pause, resume and stop of a sound and keeps the playing state,
+    // which ends after the clip's length (divided by the pitch, in unscaled time) unless it loops.
     public sealed class AudioSource : Behaviour
     {
         bool m_playing, m_paused;
@@ -24,6 +24,9 @@ namespace UnityEngine
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public float spatialBlend { get; set; }
+        // The playback position: kept while paused, 0 once stopped or ended.
+        public float time => m_paused ? Math.Max(0f, m_pausedAt - m_start) * Math.Abs(pitch)
+            : isPlaying ? Math.Max(0f, Time.realtimeSinceStartup - m_start) * Math.Abs(pitch) % clip.length : 0f;
         public bool isPlaying => m_playing && !m_paused && clip != null && (loop || Time.realtimeSinceStartup - m_start < clip.length / Math.Abs(pitch));
 
         public void Play() { PlayDelayed(0f); }
@@ -33,11 +36,12 @@ namespace UnityEngine
         {
             m_playing = true; m_paused = false;
             m_start = Time.realtimeSinceStartup + delay;
-            Debug.Log("[Audio] play " + (clip != null ? clip.name : name));
+            Say("play");
         }
-        public void Stop() { m_playing = m_paused = false; }
-        public void Pause() { if (isPlaying) { m_paused = true; m_pausedAt = Time.realtimeSinceStartup; } }
-        public void UnPause() { if (m_paused) { m_paused = false; m_start += Time.realtimeSinceStartup - m_pausedAt; } }
+        public void Stop() { if (isPlaying || m_paused) Say("stop"); m_playing = m_paused = false; }
+        public void Pause() { if (isPlaying) { m_paused = true; m_pausedAt = Time.realtimeSinceStartup; Say("pause"); } }
+        public void UnPause() { if (m_paused) { m_paused = false; m_start += Time.realtimeSinceStartup - m_pausedAt; Say("resume"); } }
+        void Say(string what) { Debug.Log("[Audio] " + what + " " + (clip != null ? clip.name : name)); }
     }
 }
 
