@@ -378,7 +378,7 @@ public class RuleTests
         Session.Do("key Escape;frames 30");
         Session.Log.Clear();
         Session.Do("key Escape;frames 2");
-        Assert.Contains("[Audio] play spring", Session.Log);
+        Assert.Contains("[Audio] resume spring", Session.Log);
         Assert.DoesNotContain("[Audio] play coin", Session.Log);
     }
 

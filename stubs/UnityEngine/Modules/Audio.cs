@@ -29,7 +29,8 @@ namespace UnityEngine
             : isPlaying ? Math.Max(0f, Time.realtimeSinceStartup - m_start) * Math.Abs(pitch) % clip.length : 0f;
         public bool isPlaying => m_playing && !m_paused && clip != null && (loop || Time.realtimeSinceStartup - m_start < clip.length / Math.Abs(pitch));
 
-        public void Play() { PlayDelayed(0f); }
+        // As in Unity, Play on a paused source goes on from where it was paused.
+        public void Play() { if (m_paused) UnPause(); else PlayDelayed(0f); }
         // The delay is in samples at 44.1 kHz.
         public void Play(ulong delay) { PlayDelayed(delay / 44100f); }
         public void PlayDelayed(float delay)
