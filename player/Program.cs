@@ -151,11 +151,11 @@ public static class Program
         {
             text.Append("  gui: " + GUI.LastLabel);
         }
-        var flag = Scene.Find("Flag");
+        var flag = Scene.Find("Flag"); // null while hidden: Find sees live objects only
         var strip = Engine.AllComponents<BackgroundObject>().ToArray();
         text.AppendLine();
         text.Append(string.Format(CultureInfo.InvariantCulture, "flag: {0}  background: {1:0.0} to {2:0.0}  circle: {3:0.0}",
-            flag != null && flag.activeSelf ? flag.transform.position.x.ToString("0.0", CultureInfo.InvariantCulture) : "hidden",
+            flag != null ? flag.transform.position.x.ToString("0.0", CultureInfo.InvariantCulture) : "hidden",
             strip.Min(b => b.Left), strip.Max(b => b.Right), Scene.Find("Background/Circle").transform.eulerAngles.z));
         return text.ToString();
     }

@@ -34,13 +34,14 @@ public class Pull : MonoBehaviour
 
     void Update()
     {
-        foreach (var pulledObject in m_activeObjects.ToArray())
+        // Backwards, as a deactivated copy leaves the list.
+        for (int i = m_activeObjects.Count - 1; i >= 0; i--)
         {
-            var source = pulledObject.m_userComponent as AudioSource;
+            var source = m_activeObjects[i].m_userComponent as AudioSource;
             // A paused source keeps its playback time; an ended or stopped one is back at 0.
             if (source != null && !source.isPlaying && source.time == 0f)
             {
-                pulledObject.gameObject.SetActive(false);
+                source.gameObject.SetActive(false);
             }
         }
     }
@@ -60,12 +61,11 @@ public class Pull : MonoBehaviour
 
     public void PushAllObjects()
     {
+        // Each copy moves itself to the unused list as it is deactivated.
         foreach (var pulledObject in m_activeObjects.ToArray())
         {
             pulledObject.gameObject.SetActive(false);
         }
-        m_unusedOjects.AddRange(m_activeObjects);
-        m_activeObjects.Clear();
     }
 
     /// <summary>

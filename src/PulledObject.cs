@@ -10,7 +10,7 @@ public class PulledObject : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
-        if (m_pull != null && m_pull.m_activeObjects.Remove(this))
+        if (m_pull.m_activeObjects.Remove(this))
         {
             m_pull.m_unusedOjects.Add(this);
         }
