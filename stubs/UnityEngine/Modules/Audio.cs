@@ -25,8 +25,8 @@ namespace UnityEngine
         public bool loop { get; set; }
         public float spatialBlend { get; set; }
         // The playback position: kept while paused, 0 once stopped or ended.
-        public float time => m_paused ? Math.Max(0f, m_pausedAt - m_start) * Math.Abs(pitch)
-            : isPlaying ? Math.Max(0f, Time.realtimeSinceStartup - m_start) * Math.Abs(pitch) % clip.length : 0f;
+        public float time => m_paused || isPlaying
+            ? Math.Max(0f, (m_paused ? m_pausedAt : Time.realtimeSinceStartup) - m_start) * Math.Abs(pitch) % clip.length : 0f;
         public bool isPlaying => m_playing && !m_paused && clip != null && (loop || Time.realtimeSinceStartup - m_start < clip.length / Math.Abs(pitch));
 
         // As in Unity, Play on a paused source goes on from where it was paused.
