@@ -18,8 +18,9 @@ public static class SceneBody
         // its component is made first.
         var clown = Scene.Root("Clown");
         var controller = Scene.Root("BodyController");
-        controller.AddComponent<BodyController>();
+        var bodyController = controller.AddComponent<BodyController>();
         BuildClown(clown);
+        bodyController.m_body = clown.GetComponentInChildren<Body>(true); // as the scene assigns it
         var tempo = controller.AddComponent<BodyJumpTempChanger>();
         tempo.m_maxDelay = 0.45f;
         tempo.m_minDelay = 0.3f;

@@ -58,9 +58,9 @@ public class BodyController : Singleton<BodyController> {
 
 
     /// <summary>
-    /// Subscribes to saving, loads the character prefabs, finds a body in the scene if none is
-    /// assigned, and then swaps in the saved character. A null m_body after the search throws at
-    /// the CharacterName comparison.
+    /// Subscribes to saving, loads the character prefabs, sets up the assigned body (or one found
+    /// in the scene if none is assigned), and then swaps in the saved character. A null m_body
+    /// after the search throws at the CharacterName comparison.
     /// </summary>
     private void Awake () {
 
@@ -72,12 +72,18 @@ public class BodyController : Singleton<BodyController> {
             if (body != null) {
                 SetupBody(body);
             }   
+        } else {
+            SetupBody(m_body);
         }
 
         string currCharacterName = SaveSystem.Get("currCharacterName", "Clown");
         if (currCharacterName != m_body.CharacterName) {
             ChangeCharacter(currCharacterName);
         }
+    }
+
+    private void OnDestroy () {
+        SaveSystem.OnWillSave -= OnWillSave;
     }
 
     /// <summary>
