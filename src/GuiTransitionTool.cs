@@ -261,9 +261,7 @@ public class UIViewPositionAnimation : UIViewAnimation
 
 	public override void Init(UIView view)
 	{
-		// Collected as TweenParamBase but cast to TransformTweenParam in the loops, so every param
-		// under this view must be a TransformTweenParam.
-		Init<TweenParamBase>(view);
+		Init<TransformTweenParam>(view);
 	}
 
 	public override void PlayShow(bool withAnimation)
@@ -282,6 +280,7 @@ public class UIViewPositionAnimation : UIViewAnimation
 			{
 				tweenParam.gameObject.transform.localPosition = tweenParam.m_start;
 				lastTween = TweenPosition.Begin(tweenParam.gameObject, tweenParam.m_showDuration, tweenParam.m_show);
+				lastTween.delay = tweenParam.m_showDelay;
 				lastTween.animationCurve = tweenParam.m_showCurve;
 				lastTween.ignoreTimeScale = m_ignoreTimeScale;
 			}
@@ -302,6 +301,7 @@ public class UIViewPositionAnimation : UIViewAnimation
 			foreach (TransformTweenParam tweenParam in m_tweenParams)
 			{
 				lastTween = TweenPosition.Begin(tweenParam.gameObject, tweenParam.m_hideDuration, tweenParam.m_hide);
+				lastTween.delay = tweenParam.m_hideDelay;
 				lastTween.animationCurve = tweenParam.m_hideCurve;
 				lastTween.ignoreTimeScale = m_ignoreTimeScale;
 			}
@@ -377,11 +377,16 @@ public class UIViewTransformAnimation : UIViewAnimation
 				}
 			}
 
-			// m_mainTween must be set and have played a tween already, or Tween is null here.
-			// Completion is tied to it, so it should be the longest-running param.
-			m_mainTween.Tween.duration += 0.01f;
-			m_mainTween.Tween.eventReceiver = gameObject;
-			m_mainTween.Tween.callWhenFinished = "OnFinishedShow";
+			// Completion is tied to m_mainTween, so it should be the longest-running param; when it
+			// is unset, disabled or has no tweener, the last tween created reports it instead.
+			if (m_mainTween != null && m_mainTween.m_enabled && m_mainTween.Tween != null)
+				lastTween = m_mainTween.Tween;
+			if (lastTween != null)
+			{
+				lastTween.duration += 0.01f;
+				lastTween.eventReceiver = gameObject;
+				lastTween.callWhenFinished = "OnFinishedShow";
+			}
 		}
 	}
 
@@ -407,9 +412,14 @@ public class UIViewTransformAnimation : UIViewAnimation
 				}
 			}
 
-			m_mainTween.Tween.duration += 0.01f;
-			m_mainTween.Tween.eventReceiver = gameObject;
-			m_mainTween.Tween.callWhenFinished = "OnFinishedHide";
+			if (m_mainTween != null && m_mainTween.m_enabled && m_mainTween.Tween != null)
+				newTween = m_mainTween.Tween;
+			if (newTween != null)
+			{
+				newTween.duration += 0.01f;
+				newTween.eventReceiver = gameObject;
+				newTween.callWhenFinished = "OnFinishedHide";
+			}
 		}
 		else
 		{
