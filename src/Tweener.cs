@@ -51,8 +51,8 @@ public class Tweener : GameObjectBase {
         }       
     }
 
-    public void RotateTo(Vector3 rotation, float time = 1.0f, bool isLocal = true){
-        m_rotationArgs ["easetype"] = m_rotationEaseTypeDefault;
+    public void RotateTo(Vector3 rotation, float time = 1.0f, bool isLocal = true, iTween.EaseType? easeType = null){
+        m_rotationArgs ["easetype"] = easeType ?? m_rotationEaseTypeDefault;
         m_rotationArgs["rotation"] = rotation;
         m_rotationArgs.Remove("speed");
         m_rotationArgs ["time"] = time;
@@ -61,8 +61,8 @@ public class Tweener : GameObjectBase {
         iTween.RotateTo(gameObject, m_rotationArgs);
     }
 
-    public void RotateToBySpeed(Vector3 rotation, float speed = 1.0f, bool isLocal = true){
-        m_rotationArgs ["easetype"] = m_rotationEaseTypeDefault;
+    public void RotateToBySpeed(Vector3 rotation, float speed = 1.0f, bool isLocal = true, iTween.EaseType? easeType = null){
+        m_rotationArgs ["easetype"] = easeType ?? m_rotationEaseTypeDefault;
         m_rotationArgs["rotation"] = rotation;
         m_rotationArgs.Remove("time");
         m_rotationArgs ["speed"] = speed;
@@ -75,9 +75,9 @@ public class Tweener : GameObjectBase {
         m_rotationArgs ["easetype"] = easeType;
 
         if(byTime){
-            RotateTo(rotation, value, isLocal);
+            RotateTo(rotation, value, isLocal, easeType);
         }else{
-            RotateToBySpeed(rotation, value, isLocal);
+            RotateToBySpeed(rotation, value, isLocal, easeType);
         }       
     }
 
