@@ -33,6 +33,11 @@ public class BackgroundManager : MonoBehaviour
         PerformReset();
     }
 
+    void OnDestroy()
+    {
+        GameSystem.OnReset -= OnReset;
+    }
+
 	
 	// Update is called once per frame
     void Update()

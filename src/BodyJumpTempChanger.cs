@@ -22,6 +22,11 @@ public class BodyJumpTempChanger : MonoBehaviour
 			BodyController.Instance.OnChangedBody += OnChangedBody;
 	}
 
+	void OnDestroy()	{
+		GameSystem.OnReset -= OnReset;
+		StateMachine.OnChangedState -= OnChangedState;
+	}
+
 	void Update()	{
 		// Delay shrinks linearly as complexity rises up to m_upLimitComplexity and stays at
 		// m_minDelay after that. Example: with limits 2 and 1 and half the limit reached, the

@@ -25,6 +25,14 @@ public class FlagController : GameObjectBase
         GameSystem.OnReset += OnReset;
 	}
 
+	void OnDestroy()
+	{
+		SaveSystem.OnWillSave -= OnWillSave;
+		StateMachine.OnChangedState -= OnChangedState;
+		PlayerData.OnChangeBestDistance -= OnChangeBestDistance;
+		GameSystem.OnReset -= OnReset;
+	}
+
 	void Start()
 	{
 		m_positionX = -9999;

@@ -120,9 +120,16 @@ public abstract class IPowerUpController : MonoBehaviour , IPlayerDataHandler
 
     protected virtual void Init()
     {
-        // Handlers are added on Awake and never removed in the shown code.
+        // Handlers are added on Awake and removed on destroy.
         StateMachine.OnChangedState += OnChangedState;
         StateMachine.OnWillDisable += OnStateWillDisable;
+    }
+
+
+    void OnDestroy()
+    {
+        StateMachine.OnChangedState -= OnChangedState;
+        StateMachine.OnWillDisable -= OnStateWillDisable;
     }
 
 

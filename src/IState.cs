@@ -14,6 +14,11 @@ public abstract class IState : MonoBehaviour
         enabled = false;
     }
 
+    void OnDestroy()
+    {
+        StateMachine.OnWillDisable -= OnAnyStateWillDisable;
+    }
+
     public virtual void Enable(IState previousState)
     {
         enabled = true;

@@ -30,6 +30,12 @@ public class ItemManager : Singleton<ItemManager>
         m_lastPowerUpPosition.x = -10f;
     }
 
+    void OnDestroy()
+    {
+        SaveSystem.OnWillSave -= OnWillSave;
+        GameSystem.OnReset -= OnReset;
+    }
+
     void Start()
     {
         

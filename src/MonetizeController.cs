@@ -51,6 +51,13 @@ public class MonetizeController : Singleton<MonetizeController>
         Singleton<BodyController>.Instance.OnEnabledRagdoll += OnEnabledRagdoll;
     }
 
+    void OnDestroy()
+    {
+        MonetizeSystem.OnInitialiseComplete -= OnMediationSystemInitialiseComplete;
+        MonetizeSystem.OnAdNetworkEvent -= OnCurrentNetworkEvent;
+        StateMachine.OnChangedState -= OnChangedState;
+    }
+
 	void Start() 
 	{
         if (!Singleton<PlayerData>.Instance.IsAdsEnable)

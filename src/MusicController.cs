@@ -54,6 +54,12 @@ public class MusicController : Singleton<MusicController>
 		m_gameSource.volume = 0;
 	}
 
+	void OnDestroy()
+	{
+		StateMachine.OnChangedState -= OnChangedState;
+		GameSystem.OnReset -= OnReset;
+	}
+
 	private void OnChangedState(IState prevState, IState nextState)
 	{
 		// Menu music is started only once per menu visit, and game music only when coming from the

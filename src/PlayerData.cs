@@ -42,6 +42,14 @@ public class PlayerData : Singleton<PlayerData>, IPlayerDataHandler
         LoadData();
     }
 
+    void OnDestroy()
+    {
+        Item.OnPickUp -= OnPickUp;
+        GameSystem.OnReset -= OnReset;
+        StateMachine.OnWillDisable -= OnStateWillDisable;
+        SaveSystem.OnWillSave -= SaveData;
+    }
+
     void OnApplicationPause(bool pauseStatus)
     {
         if (pauseStatus)

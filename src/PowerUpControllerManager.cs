@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 public class PowerUpControllerManager : Singleton<PowerUpControllerManager>, IPlayerDataHandler
 {
-    int m_maxPowerUpCountInInventory;
+    public int m_maxPowerUpCountInInventory;
     int m_currPowerUpCountInInventory;
     List<IPowerUpController> m_powerUpList = new List<IPowerUpController>();
 
@@ -36,7 +36,23 @@ public class PowerUpControllerManager : Singleton<PowerUpControllerManager>, IPl
         GameSystem.OnReset += OnGameReset;
         StateMachine.OnChangedState += OnChangedState;
         SaveSystem.OnWillSave += OnWillSave;
-        Item.OnPickUp += (item) => { if (item.m_itemType == Item.ItemType.PowerUp) NotifyPickUpPowerUp(item.name); };
+        Item.OnPickUp += OnPickUpItem;
+    }
+
+
+    void OnDestroy()
+    {
+        GameSystem.OnReset -= OnGameReset;
+        StateMachine.OnChangedState -= OnChangedState;
+        SaveSystem.OnWillSave -= OnWillSave;
+        Item.OnPickUp -= OnPickUpItem;
+    }
+
+
+    void OnPickUpItem(Item item)
+    {
+        if (item.m_itemType == Item.ItemType.PowerUp)
+            NotifyPickUpPowerUp(item.name);
     }
 
 

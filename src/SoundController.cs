@@ -130,6 +130,14 @@ public class SoundController : Singleton<SoundController>
 		m_unpausedSnapshot = m_audioMixer.FindSnapshot("Unpaused");
 	}
 
+	void OnDestroy()
+	{
+		StateMachine.OnChangedState -= OnChangedState;
+		StateMachine.OnWillDisable -= OnWillDisable;
+		GameSystem.OnReset -= OnReset;
+		Item.OnPickUp -= OnPickUpItem;
+	}
+
 	void Start()
 	{
 		MusicVolume = Singleton<PlayerData>.Instance.MusicVolume;

@@ -23,7 +23,7 @@ public class UIViewOptions : UIView
         Singleton<AngleDirectionHelper>.Instance.IsEnabled = Singleton<PlayerData>.Instance.IsTrajectory;
 
         // Only the object named "Options" subscribes to the sign-in result, so other copies do not
-        // react to it; the handler is never removed.
+        // react to it; the handler is removed on destroy.
         if (name == "Options")
         {
             ComboSocialPlatform.OnAuthenticateCompleted += OnSocialPlatformAuthenticateCompleted;
@@ -46,6 +46,11 @@ public class UIViewOptions : UIView
     private void OnEnable()
     {
         SetupValues();
+    }
+
+    private void OnDestroy()
+    {
+        ComboSocialPlatform.OnAuthenticateCompleted -= OnSocialPlatformAuthenticateCompleted;
     }
 
     /// <summary>
@@ -92,8 +97,8 @@ public class UIViewOptions : UIView
 
     public void OnChangeValueSliderMusic(float value)
     {
-        // Music and effects volume are only sent to the sound controller here; PlayerData is not
-        // written, so the next SetupValues restores the stored volume.
+        // Music and effects volume are sent to the sound controller, which also stores them in
+        // PlayerData for the next SetupValues.
         Singleton<SoundController>.Instance.MusicVolume = m_sliderMusic.value;
     }
 
