@@ -582,15 +582,18 @@ public class Body : GameObjectBase {
 
             if (isSleeping)
             {
-                // The settle timer is never cleared when a bone wakes again. It only returns to
-                // zero in PreformReset, so short still periods add up over time.
                 m_mainBoneSleepTime += Time.fixedDeltaTime;
-                // The body counts as settled only after more than one second of stillness has been
-                // added up. After that the check stops until the next reset.
+                // The body counts as settled only after more than one second of unbroken
+                // stillness. After that the check stops until the next reset.
                 if (m_mainBoneSleepTime > 1.0f)
                 {
                     m_isRagdollSleeping = true;
                 }
+            }
+            else
+            {
+                // A bone that wakes again starts the still period over.
+                m_mainBoneSleepTime = 0.0f;
             }
         }
     }

@@ -67,9 +67,11 @@ namespace Velralix.Monetize
                         if (skip)
                         {
                             m_currImpressions = 0;
-                            // There is no wrap here. An unmatched number falls to the else branch,
-                            // which advances again and wraps to 0.
                             ++m_currConfigNumber;
+                            if (m_currConfigNumber >= totalAdConfigCount)
+                            {
+                                m_currConfigNumber = 0;
+                            }
                         }
                         else
                         {
