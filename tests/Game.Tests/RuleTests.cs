@@ -283,6 +283,91 @@ public class RuleTests
         Assert.Equal(1, deactivated);
     }
 
+    // ---- view animations ----
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void ViewAnimation_MovesAfterItsDelayAndReportsShown(bool transformAnimation)
+    {
+        Fresh();
+        var go = new GameObject("view");
+        go.SetActive(false);
+        UIView view = go.AddComponent<UIView>();
+        if (transformAnimation)
+            go.AddComponent<UIViewTransformAnimation>(); // no main tween set
+        else
+            go.AddComponent<UIViewPositionAnimation>();
+        Scene.Child(go, "fade").AddComponent<AlphaTweenParam>();
+        var move = Scene.Child(go, "move").AddComponent<TransformTweenParam>();
+        move.m_show = new Vector3(0f, 10f, 0f);
+        move.m_showDuration = move.m_showDelay = 0.5f;
+        view.Init(null);
+        int shown = 0;
+        view.OnShowedView = v => shown++;
+
+        view.ShowWithAnimation();
+        Engine.Frames(25);
+        Assert.Equal(0f, move.transform.localPosition.y);
+        Engine.Frames(40);
+        Assert.Equal(10f, move.transform.localPosition.y, 3);
+        Assert.Equal(1, shown);
+    }
+
+    // ---- Tweener ----
+
+    [Fact]
+    public void Tweener_RotatesWithTheEaseAskedFor()
+    {
+        Fresh();
+        Tweener tweener = new GameObject("tweened").AddComponent<Tweener>();
+        tweener.RotateTo(new Vector3(0f, 0f, 90f), true, 1f, iTween.EaseType.linear);
+        Engine.Frames(31);
+        Assert.InRange(tweener.transform.localEulerAngles.z, 43f, 47f);
+    }
+
+    // ---- power-ups ----
+
+    [Fact]
+    public void PowerUps_StrongMultiCoinTriples_InventoryStoresUpToItsMaximum()
+    {
+        Session.Start();
+        Session.Do("frames 1");
+        var multiCoin = (MultiCoinPowerUpController)Session.PowerUp("MultiCoin");
+        multiCoin.UpgradeIndex = 2; // strength 0.65
+        Assert.Equal(3, multiCoin.Multiplier);
+
+        PowerUpControllerManager manager = Singleton<PowerUpControllerManager>.Instance;
+        multiCoin.m_canSaveInInventory = true;
+        manager.m_maxPowerUpCountInInventory = 2;
+        for (int i = 0; i < 3; i++)
+            manager.NotifyPickUpPowerUp("MultiCoin");
+        Assert.Equal(2, multiCoin.CountInInventory);
+        Assert.False(multiCoin.enabled);
+    }
+
+    // ---- static hooks ----
+
+    [Fact]
+    public void SceneUnload_LeavesNoDestroyedObjectInTheStaticHooks()
+    {
+        Session.Start();
+        Session.Do("frames 60;click GUI/Screen/MainMenu/Options;frames 5"); // a view's OnDestroy comes only once it was active
+        var roots = (List<GameObject>)typeof(Scene).GetField("s_roots", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+        foreach (GameObject root in roots) // the hidden flag among them
+        {
+            if (root.GetComponent<InAppPurchaseManager>() == null) // kept across scene loads
+                UnityEngine.Object.DestroyImmediate(root);
+        }
+
+        foreach (var field in typeof(GameSystem).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)))
+        {
+            if (field.GetValue(null) is Delegate hook)
+                Assert.DoesNotContain(hook.GetInvocationList(), d => d.Target is UnityEngine.Object o && !o);
+        }
+    }
+
     // ---- SoundController ----
 
     [Fact]
