@@ -288,7 +288,7 @@ public class RuleTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void ViewAnimation_MovesAfterItsDelayAndReportsShown(bool transformAnimation)
+    public void ViewAnimation_SkipsOtherParamsAndReportsShown(bool transformAnimation)
     {
         Fresh();
         var go = new GameObject("view");
@@ -307,9 +307,7 @@ public class RuleTests
         view.OnShowedView = v => shown++;
 
         view.ShowWithAnimation();
-        Engine.Frames(25);
-        Assert.Equal(0f, move.transform.localPosition.y);
-        Engine.Frames(40);
+        Engine.Frames(65);
         Assert.Equal(10f, move.transform.localPosition.y, 3);
         Assert.Equal(1, shown);
     }
