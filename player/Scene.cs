@@ -75,22 +75,18 @@ public static class Scene
     /// </summary>
     static void ClearStaticHooks()
     {
-        foreach (var type in typeof(GameSystem).Assembly.GetTypes())
+        foreach (var field in StaticHooks())
         {
-            if (type.ContainsGenericParameters)
-            {
-                continue;
-            }
-            foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-            {
-                var hook = field.GetValue(null) as Delegate;
-                if (hook == null)
-                {
-                    continue;
-                }
-                var kept = hook.GetInvocationList().Where(d => !(d.Target is UnityEngine.Object)).ToArray();
-                field.SetValue(null, Delegate.Combine(kept));
-            }
+            var kept = ((Delegate)field.GetValue(null)).GetInvocationList().Where(d => !(d.Target is UnityEngine.Object)).ToArray();
+            field.SetValue(null, Delegate.Combine(kept));
         }
+    }
+
+    /// <summary>The game's static hooks: each static field of its classes that holds a delegate.</summary>
+    public static IEnumerable<FieldInfo> StaticHooks()
+    {
+        return typeof(GameSystem).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
+            .SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            .Where(f => f.GetValue(null) is Delegate);
     }
 }

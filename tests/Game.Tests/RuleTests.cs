@@ -358,12 +358,8 @@ public class RuleTests
                 UnityEngine.Object.DestroyImmediate(root);
         }
 
-        foreach (var field in typeof(GameSystem).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters)
-            .SelectMany(t => t.GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic)))
-        {
-            if (field.GetValue(null) is Delegate hook)
-                Assert.DoesNotContain(hook.GetInvocationList(), d => d.Target is UnityEngine.Object o && !o);
-        }
+        foreach (var field in Scene.StaticHooks())
+            Assert.DoesNotContain(((Delegate)field.GetValue(null)).GetInvocationList(), d => d.Target is UnityEngine.Object o && !o);
     }
 
     // ---- SoundController ----
