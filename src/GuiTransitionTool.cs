@@ -377,16 +377,7 @@ public class UIViewTransformAnimation : UIViewAnimation
 				}
 			}
 
-			// Completion is tied to m_mainTween, so it should be the longest-running param; when it
-			// is unset, disabled or has no tweener, the last tween created reports it instead.
-			if (m_mainTween != null && m_mainTween.m_enabled && m_mainTween.Tween != null)
-				lastTween = m_mainTween.Tween;
-			if (lastTween != null)
-			{
-				lastTween.duration += 0.01f;
-				lastTween.eventReceiver = gameObject;
-				lastTween.callWhenFinished = "OnFinishedShow";
-			}
+			HookCompletion(lastTween, "OnFinishedShow");
 		}
 	}
 
@@ -412,14 +403,7 @@ public class UIViewTransformAnimation : UIViewAnimation
 				}
 			}
 
-			if (m_mainTween != null && m_mainTween.m_enabled && m_mainTween.Tween != null)
-				newTween = m_mainTween.Tween;
-			if (newTween != null)
-			{
-				newTween.duration += 0.01f;
-				newTween.eventReceiver = gameObject;
-				newTween.callWhenFinished = "OnFinishedHide";
-			}
+			HookCompletion(newTween, "OnFinishedHide");
 		}
 		else
 		{
@@ -430,6 +414,21 @@ public class UIViewTransformAnimation : UIViewAnimation
 					PlayTween(tweenParam, tweenParam.HideValue, tweenParam.m_hideDuration, true);
 				}
 			}
+		}
+	}
+
+	/// <summary>
+	/// Completion is tied to m_mainTween, so it should be the longest-running param; when it is
+	/// unset, disabled or has no tweener, the last tween created reports it instead.
+	/// </summary>
+	private void HookCompletion(UITweener lastTween, string callWhenFinished)
+	{
+		UITweener tween = m_mainTween != null && m_mainTween.m_enabled && m_mainTween.Tween != null ? m_mainTween.Tween : lastTween;
+		if (tween != null)
+		{
+			tween.duration += 0.01f;
+			tween.eventReceiver = gameObject;
+			tween.callWhenFinished = callWhenFinished;
 		}
 	}
 
