@@ -72,8 +72,6 @@ public class Tweener : GameObjectBase {
     }
 
     public void RotateTo(Vector3 rotation, bool byTime, float value, iTween.EaseType easeType, bool isLocal = true){
-        m_rotationArgs ["easetype"] = easeType;
-
         if(byTime){
             RotateTo(rotation, value, isLocal, easeType);
         }else{
