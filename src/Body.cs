@@ -496,11 +496,11 @@ public class Body : GameObjectBase {
     {
         get
         {
-            return IKHandler.СommonWeigth;
+            return IKHandler.CommonWeight;
         }
         set
         {
-            IKHandler.СommonWeigth = value;
+            IKHandler.CommonWeight = value;
         }
     }
     public bool IsRagdollSleeping { get { return m_isRagdollSleeping; } }
@@ -683,9 +683,9 @@ public class Body : GameObjectBase {
         // until a jump, and its position drives the root in UpdateBody.
         m_gravityBody = new GameObject().AddComponent<BoxCollider>().gameObject.AddComponent<Rigidbody>();
         m_gravityBody.gameObject.name = "Gravity Body";
-        var gravityBд = m_gravityBody.GetComponent<Collider>();
-        gravityBд.isTrigger = true;
-        gravityBд.enabled = false;
+        var gravityCollider = m_gravityBody.GetComponent<Collider>();
+        gravityCollider.isTrigger = true;
+        gravityCollider.enabled = false;
         m_gravityBody.isKinematic = true;
         m_gravityBody.GetComponent<BoxCollider>().isTrigger = true;
         m_gravityBody.interpolation = RigidbodyInterpolation.Interpolate;

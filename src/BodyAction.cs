@@ -12,7 +12,7 @@ public class BodyAction : MonoBehaviour
 	public static System.Action<BodyAction> OnEnded = (a) => { };
 
 	protected Body m_body;
-	protected float m_percentageСompletion;
+	protected float m_percentageCompletion;
 
 	public virtual void Init(Body body)
 	{

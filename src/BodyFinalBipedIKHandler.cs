@@ -6,23 +6,23 @@ public class BodyFinalBipedIKHandler: BodyIKHandler {
 	private BipedIK m_bipedIK;
 	private BipedIKSolvers m_solver;
 
-	public override float СommonWeigth
+	public override float CommonWeight
 	{
 		get
 		{
-			return base.СommonWeigth;
+			return base.CommonWeight;
 		}
 		set
 		{
 			// The base value is stored first. The same weight then goes to both position and
 			// rotation on all four limbs, and to the look-at.
-			base.СommonWeigth = value;
+			base.CommonWeight = value;
 
-			SetSolverLimbWeight(m_solver.leftHand, base.СommonWeigth);
-			SetSolverLimbWeight(m_solver.rightHand, base.СommonWeigth);
-			SetSolverLimbWeight(m_solver.leftFoot, base.СommonWeigth);
-			SetSolverLimbWeight(m_solver.rightFoot, base.СommonWeigth);
-			m_solver.lookAt.SetIKPositionWeight(base.СommonWeigth);
+			SetSolverLimbWeight(m_solver.leftHand, base.CommonWeight);
+			SetSolverLimbWeight(m_solver.rightHand, base.CommonWeight);
+			SetSolverLimbWeight(m_solver.leftFoot, base.CommonWeight);
+			SetSolverLimbWeight(m_solver.rightFoot, base.CommonWeight);
+			m_solver.lookAt.SetIKPositionWeight(base.CommonWeight);
 		}
 	}
 

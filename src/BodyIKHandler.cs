@@ -10,7 +10,7 @@ public class BodyIKHandler : MonoBehaviour
 
 	private float m_commonWeight;
 
-	public virtual float СommonWeigth
+	public virtual float CommonWeight
 	{
 		get { return m_commonWeight; }
 		set { m_commonWeight = value; }

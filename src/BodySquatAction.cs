@@ -136,6 +136,6 @@ public class BodySquatAction : BodyAction
 	{
 		float distanceToRootPositionTo = Vector3.Distance(m_movingObject.transform.localPosition, m_rootPositionTo);
 		// Progress runs from 0 at the start of the tween to 1 on arrival at the squat position.
-		m_percentageСompletion = 1f - distanceToRootPositionTo * (1f/m_squatLength);
+		m_percentageCompletion = 1f - distanceToRootPositionTo * (1f/m_squatLength);
 	}
 }
