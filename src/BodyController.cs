@@ -223,7 +223,7 @@ public class BodyController : Singleton<BodyController> {
 
         foreach (var item in m_bodyPrefabs) {
             if (item.name == characterName) {
-                GameObject characterInstance = Instantiate(item) as GameObject;
+                GameObject characterInstance = Instantiate(item);
                 characterInstance.name = item.name;
                 newBody = characterInstance.GetComponentInChildren<Body>();
                 SetupBody(newBody);

@@ -95,9 +95,9 @@ public class FlagController : GameObjectBase
 				transform.SetX(Camera.main.transform.position.x - 5f);
 			}
 			
-			Vector3 bonePos = ((BodyController)Singleton<BodyController>.Instance).m_body.RightmostPosition;
+			Vector3 bonePos = Singleton<BodyController>.Instance.m_body.RightmostPosition;
 			
-			bonePos.x = ((BodyController)Singleton<BodyController>.Instance).m_body.RightmostPointX;
+			bonePos.x = Singleton<BodyController>.Instance.m_body.RightmostPointX;
 			
 			Vector3 boneToScreen = Camera.main.WorldToScreenPoint(bonePos);
 			

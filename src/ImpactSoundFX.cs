@@ -16,7 +16,7 @@ public class ImpactSoundFX : GameObjectBase
         {
 			m_playImpactTime = Time.time;
 
-            ((SoundController)Singleton<SoundController>.Instance).PlayFX(m_soundFxName);
+            Singleton<SoundController>.Instance.PlayFX(m_soundFxName);
         }
     }
 }

@@ -132,7 +132,7 @@ public class JoystickController : MonoBehaviour {
 
             distance = maxLengthFromCenter;
         }
-        m_currentLength = (float)distance;
+        m_currentLength = distance;
         joystick.transform.position = newposition;
     }
 }

@@ -21,7 +21,7 @@ public class MainMenuState : IState
 
             Singleton<CameraController>.Instance.PlayAnimation("Empty");
             Singleton<CameraController>.Instance.ResetOrientationToMenuState();
-            Singleton<CameraController>.Instance.MainCamera.cullingMask = Singleton<CameraController>.Instance.MainCamera.cullingMask ^ (1 << (Layers.m_itemLayer & 0x1F));
+            Singleton<CameraController>.Instance.MainCamera.cullingMask = Singleton<CameraController>.Instance.MainCamera.cullingMask ^ (1 << Layers.m_itemLayer);
             Singleton<AngleDirectionHelper>.Instance.gameObject.SetActive(false);
         }
 

@@ -19,7 +19,7 @@ public class PlayState : IState
     {
         base.Enable(previousState);
 
-        Singleton<CameraController>.Instance.MainCamera.cullingMask = Singleton<CameraController>.Instance.MainCamera.cullingMask | (1 << (Layers.m_itemLayer & 0x1F));
+        Singleton<CameraController>.Instance.MainCamera.cullingMask = Singleton<CameraController>.Instance.MainCamera.cullingMask | (1 << Layers.m_itemLayer);
         Singleton<AngleDirectionHelper>.Instance.gameObject.SetActive(true);
 
         Screen.sleepTimeout = SleepTimeout.NeverSleep;
@@ -120,7 +120,7 @@ public class PlayState : IState
             ChangeState("Pause");
         }
 
-        int remaining = Mathf.FloorToInt((float)Singleton<PlayerData>.Instance.BestDistance) - Mathf.FloorToInt(Singleton<BodyController>.Instance.CurrDistance);
+        int remaining = Mathf.FloorToInt(Singleton<PlayerData>.Instance.BestDistance) - Mathf.FloorToInt(Singleton<BodyController>.Instance.CurrDistance);
 
         if (remaining < 0)
         {

@@ -74,7 +74,7 @@ public class Pull : MonoBehaviour
     /// </summary>
     PulledObject CreateCopy()
     {
-        var copy = (GameObject)Instantiate(m_prefab);
+        var copy = Instantiate(m_prefab);
         // The copy carries the pool's name, so a LocationObject can tell which pool it came from.
         copy.name = m_pullName;
         copy.transform.parent = transform;

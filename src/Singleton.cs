@@ -9,7 +9,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour {
             if (m_instance == null) {
                 // The lookup runs on first access and is then cached. With no instance in the
                 // scene it returns null and searches again on the next access.
-                m_instance = (T)(object)FindObjectOfType(typeof(T));
+                m_instance = (T)FindObjectOfType(typeof(T));
             }
 
             return m_instance;

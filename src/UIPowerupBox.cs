@@ -39,7 +39,7 @@ public class UIPowerupBox : MonoBehaviour
         m_currState = index;
 
         // Fill is state over 5, for example state 3 gives 0.6.
-        float progressPercent = (float)m_currState / 5f;
+        float progressPercent = m_currState / 5f;
         bool isEnabled = true;
         string buttonDesc = string.Empty;
         string powerupDesc = string.Empty;
