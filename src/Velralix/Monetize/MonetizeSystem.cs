@@ -82,7 +82,7 @@ namespace Velralix.Monetize
                 configs.Add(new AdConfig(network, strategyParams));
             }
 
-            IFetchStrategy strategy = isSequence ? (IFetchStrategy)new SequenceFetchStrategy() : new RandomFetchStrategy();
+            IFetchStrategy strategy = isSequence ? new SequenceFetchStrategy() : new RandomFetchStrategy();
             m_mediators[adType] = new AdMediator(adType, strategy, configs);
         }
 

@@ -53,7 +53,7 @@ public struct Vector3
     internal static string Fmt(int dec, params float[] v)
     {
         string[] s = new string[v.Length];
-        for (int i = 0; i < v.Length; i++) s[i] = (Math.Round((double)v[i], dec, MidpointRounding.AwayFromZero) + 0.0).ToString("F" + dec, CultureInfo.InvariantCulture);
+        for (int i = 0; i < v.Length; i++) s[i] = (Math.Round(v[i], dec, MidpointRounding.AwayFromZero) + 0.0).ToString("F" + dec, CultureInfo.InvariantCulture);
         return string.Join(", ", s);
     }
 }
