@@ -97,8 +97,7 @@ public class GenerationParametersHolder : MonoBehaviour
             }
         }
 
-        float temp = 0.000000000000001f;
-        if (Weight > temp)
+        if (Weight > 0.000000000000001f)
         {
             result = true;
         }

@@ -28,7 +28,7 @@ public class MainMenuState : IState
         Singleton<BodyController>.Instance.AnimationState = BodyController.AnimationType.Idle;
         Singleton<BodyController>.Instance.m_body.IKWeight = 0.0f;
 
-        UIView menuView = Singleton<GuiManager>.Instance.ShowView(GuiManager.ViewType.Screen, "MainMenu");
+        Singleton<GuiManager>.Instance.ShowView(GuiManager.ViewType.Screen, "MainMenu");
     }
 
     public override void Disable(IState nextState = null)

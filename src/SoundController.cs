@@ -417,21 +417,19 @@ public class SoundController : Singleton<SoundController>
 			target = source.gameObject;
 		}
 
-		GameObject nextTarget = target;
-
-		string oldComplete = string.Empty;
+		string onComplete = string.Empty;
 
 		if (eventWhenCompleted == SoundEvent.Stop)
 		{
-			oldComplete = "SoundStop";
+			onComplete = "SoundStop";
 		}
 		else if (eventWhenCompleted == SoundEvent.Pause)
 		{
-			oldComplete = "SoundPause";
+			onComplete = "SoundPause";
 		}
 
 		// The completion callback is always sent to the source's own object, which SoundFX
 		// handles. An empty name means no action on completion.
-		iTween.AudioTo(target, iTween.Hash("audiosource", source, "volume", 0f, "time", time, "oncompletetarget", source.gameObject, "oncomplete", oldComplete, "ignoretimescale", true));
+		iTween.AudioTo(target, iTween.Hash("audiosource", source, "volume", 0f, "time", time, "oncompletetarget", source.gameObject, "oncomplete", onComplete, "ignoretimescale", true));
 	}
 }

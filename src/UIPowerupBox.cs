@@ -35,7 +35,6 @@ public class UIPowerupBox : MonoBehaviour
 
     public void SetStateIndex(int index)
     {
-        int prevIndex = m_currState;
         m_currState = index;
 
         // Fill is state over 5, for example state 3 gives 0.6.

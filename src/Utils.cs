@@ -125,8 +125,7 @@ public class Utils : MonoBehaviour {
     /// Example: PercentNumber(200, 15) returns 30.
     /// </summary>
     public static float PercentNumber( float number, float percent ) {
-        float temp = number * percent / 100.0f;
-        return temp;
+        return number * percent / 100.0f;
     }
 
     public static void DestroyComponents( GameObject go, System.Type type ) {
