@@ -65,15 +65,15 @@ public class BodySquatAction : BodyAction
 
 				springObj.Shrink(depth, m_body.m_ballDamageCoef);
 
-				BodyIKTarget head = null, spine = null;
+				BodyIKTarget leftTarget = null, rightTarget = null;
 
-				m_body.GetLookDownIKTargets(ref head, ref spine);
+				m_body.GetLookDownIKTargets(ref leftTarget, ref rightTarget);
 
-				// Head and spine move 1.2 times the spring compression, 0.18 × 1.2 = 0.216.
+				// The limbs on the spring move 1.2 times its compression, 0.18 × 1.2 = 0.216.
 				float distanceToSpring = depth * 1.2f;
 
-				head.StartSpringyMovement(distanceToSpring, SpringObject.m_time, m_body.m_delayJump);
-				spine.StartSpringyMovement(distanceToSpring, SpringObject.m_time, m_body.m_delayJump);
+				leftTarget.StartSpringyMovement(distanceToSpring, SpringObject.m_time, m_body.m_delayJump);
+				rightTarget.StartSpringyMovement(distanceToSpring, SpringObject.m_time, m_body.m_delayJump);
 
 				if(m_body.BodyOrientationStateUnderInfluenceAction == Body.OrientationState.Bottom)
 				{
@@ -91,7 +91,7 @@ public class BodySquatAction : BodyAction
 
 		float depthSquat = GetSquatDepth(isContactWithSpringObj);
 		// The root settles at (1 − depth) along the contact normal from the limb average, for
-		// example 0.6 for depth 0.4. Orientations other than Center or Bottom give depth 0, a full
+		// example 0.6 for depth 0.4. Orientations other than Top or Bottom give depth 0, a full
 		// unit.
 		Vector3 newPos = limbPosition + m_body.ContactNormal * (1f - depthSquat);
 		m_movementArgs["position"] = newPos;
