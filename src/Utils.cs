@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using System.Runtime.InteropServices;
 
 
 public class Utils : MonoBehaviour {
@@ -196,13 +195,13 @@ public class Utils : MonoBehaviour {
     /// <summary>
     /// relativeTo defaults to Space.Self, so a call without it sets localPosition.
     /// </summary>
-    public static void SetPosition( Transform tr, float x, float y, float z, [Optional, DefaultParameterValue(Space.Self)] Space relativeTo ) {
+    public static void SetPosition( Transform tr, float x, float y, float z, Space relativeTo = Space.Self ) {
         Vector3 pos = new Vector3( x, y, z );
         SetPosition( tr, pos, relativeTo );
     }
 
     /** transform set position */
-    public static void SetPosition( Transform tr, Vector3 position, [Optional, DefaultParameterValue(Space.Self)] Space relativeTo ) {
+    public static void SetPosition( Transform tr, Vector3 position, Space relativeTo = Space.Self ) {
         if ( relativeTo == Space.Self ) {
             tr.localPosition = position;
         } else {
@@ -250,7 +249,7 @@ public class Utils : MonoBehaviour {
     /// Starts from the current rotation only to assign the euler angles; the result depends only on
     /// euler.
     /// </summary>
-    public static void SetRotation( Transform tr, Vector3 euler, [Optional, DefaultParameterValue(Space.Self)] Space relativeTo ) {
+    public static void SetRotation( Transform tr, Vector3 euler, Space relativeTo = Space.Self ) {
         Quaternion rot = Quaternion.identity;
         if ( relativeTo == Space.Self ) {
             rot = tr.localRotation;
