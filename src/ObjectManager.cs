@@ -322,15 +322,15 @@ public class ObjectManager : Singleton<ObjectManager>
         }
     }
 
-    LocationObject RestoreLocationObject(List<LocationObject.LocationObjectData> m_cachedObjects)
+    LocationObject RestoreLocationObject(List<LocationObject.LocationObjectData> cachedObjects)
     {
         LocationObject locObject = null;
-        if (m_cachedObjects.Count > 0)
+        if (cachedObjects.Count > 0)
         {
-            var objectData = m_cachedObjects.Last();
+            var objectData = cachedObjects.Last();
             locObject = PopObjectFromPull(objectData.name);
             locObject.RestoreData(objectData);
-            m_cachedObjects.Remove(objectData);
+            cachedObjects.Remove(objectData);
         }
         return locObject;
     }
@@ -447,34 +447,34 @@ public class ObjectManager : Singleton<ObjectManager>
     /// </summary>
     LocationObject FindRightObstacle()
 	{
-        var leftObj = StartStand;
+        var rightObj = StartStand;
 
         foreach (var obstacle in m_activeObstacles)
         {
             var curPosX = obstacle.MainTransfrom.position.x;
-            if (curPosX > leftObj.MainTransfrom.position.x)
-            {
-                leftObj = obstacle;
-            }
-        }
-
-        return leftObj;
-    }
-
-    LocationObject FindLeftObstacle()
-	{
-        var rightObj = m_rightObstacle;
-
-        foreach (var obstacle in m_activeObstacles)
-        {
-            var curPosX = obstacle.LeftPositionX;
-            if (curPosX < rightObj.LeftPositionX)
+            if (curPosX > rightObj.MainTransfrom.position.x)
             {
                 rightObj = obstacle;
             }
         }
 
         return rightObj;
+    }
+
+    LocationObject FindLeftObstacle()
+	{
+        var leftObj = m_rightObstacle;
+
+        foreach (var obstacle in m_activeObstacles)
+        {
+            var curPosX = obstacle.LeftPositionX;
+            if (curPosX < leftObj.LeftPositionX)
+            {
+                leftObj = obstacle;
+            }
+        }
+
+        return leftObj;
     }
 
     public void RemoveFrontObject(LocationObject locObject)
