@@ -229,7 +229,7 @@ public class Body : GameObjectBase {
     {
         get
         {
-            var outBone = Vector3.zero;
+            var position = Vector3.zero;
             Bone maxBone = m_bones[0];
 
             // All is used only as a loop here. The lambda always returns true, so every bone is
@@ -244,9 +244,9 @@ public class Body : GameObjectBase {
                 return true;
             });
 
-            outBone = maxBone.MyCollider.bounds.max;
+            position = maxBone.MyCollider.bounds.max;
 
-            return outBone;
+            return position;
         }
     }
     public bool IsKinematic
@@ -819,15 +819,15 @@ public class Body : GameObjectBase {
         switch (BodyOrientationState)
         {
             case OrientationState.CriticalLeft:
-                float erorCorrection = Vector3.Angle(leftBeginCriticalDirection, m_internalRoot.up);
+                float angleFromCriticalBegin = Vector3.Angle(leftBeginCriticalDirection, m_internalRoot.up);
                 // This maps the angle from the band's start edge into 0..1 across a span twice the
                 // critical angle. With 15°, an angle of 15° gives 0.5.
-                percentage = erorCorrection / (m_maxCriticalAngle * 2.0f);
+                percentage = angleFromCriticalBegin / (m_maxCriticalAngle * 2.0f);
 
                 break;
             case OrientationState.CriticalRight:
-                erorCorrection = Vector3.Angle(rightBeginCriticalDirection, m_internalRoot.up);
-                percentage = erorCorrection / (m_maxCriticalAngle * 2.0f);
+                angleFromCriticalBegin = Vector3.Angle(rightBeginCriticalDirection, m_internalRoot.up);
+                percentage = angleFromCriticalBegin / (m_maxCriticalAngle * 2.0f);
 
                 break;
             case OrientationState.Top:

@@ -280,9 +280,9 @@ public class ObjectManager : Singleton<ObjectManager>
     {
         // Gap is random in [base - min, base + max]; base 5, min 1, max 2 gives 4..7 past the
         // right edge.
-        var remainingDistanceRangeBeetwenObstacle = m_distanceBeetwenObstacle - m_distanceRangeBeetwenObstacle.min;
-        var additionalDistanceFromZeroToMax = m_distanceBeetwenObstacle + m_distanceRangeBeetwenObstacle.max;
-        var randomDistance = Random.Range(remainingDistanceRangeBeetwenObstacle, additionalDistanceFromZeroToMax);
+        var minDistance = m_distanceBeetwenObstacle - m_distanceRangeBeetwenObstacle.min;
+        var maxDistance = m_distanceBeetwenObstacle + m_distanceRangeBeetwenObstacle.max;
+        var randomDistance = Random.Range(minDistance, maxDistance);
         var nextPosition = m_rightObstacle.RightPositionX + randomDistance;
         LocationObject lastCreatedObject = null;
         // Cached front objects go back first, in reverse order of removal, so the course looks the
@@ -410,9 +410,9 @@ public class ObjectManager : Singleton<ObjectManager>
         GenerationParametersHolder generatedHolder = null;
         // Tries 15 random holders, each taken at its weight chance; if all decline, the heaviest
         // is used. This needs at least one active holder.
-        int trietCount = 15;
+        int triesCount = 15;
 
-        for (int i = 0; i < trietCount; i++)
+        for (int i = 0; i < triesCount; i++)
         {
             int index = Random.Range(0, m_activeGenerationParamHolders.Count());
 
