@@ -99,8 +99,6 @@ public class BodyController : Singleton<BodyController> {
     private void OnWillSave() {}
 
     private void OnPressJoystickEvent( Vector3 dirrection, float length ) {
-        float angle = Vector3.Angle( dirrection, m_body.m_internalRoot.up);
-        Vector3 cross = Vector3.Cross(dirrection, m_body.m_internalRoot.up);
     }
 
 
