@@ -229,7 +229,6 @@ public class Body : GameObjectBase {
     {
         get
         {
-            var position = Vector3.zero;
             Bone maxBone = m_bones[0];
 
             // All is used only as a loop here. The lambda always returns true, so every bone is
@@ -244,9 +243,7 @@ public class Body : GameObjectBase {
                 return true;
             });
 
-            position = maxBone.MyCollider.bounds.max;
-
-            return position;
+            return maxBone.MyCollider.bounds.max;
         }
     }
     public bool IsKinematic
